@@ -1,0 +1,7 @@
+using UnityEngine;
+
+#if UNITY_IOS
+public class GeneralSharingiOSBridge : MonoBehaviour
+{
+}
+#endif

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing beyond MonoBehaviour.
+/// </summary>
+public class ICloudTestButton : MonoBehaviour {
+}
