@@ -1,0 +1,148 @@
+// Stand-in for the Google Mobile Ads Unity plug-in (legacy API): BannerView, NativeExpressAdView,
+// InterstitialAd and RewardBasedVideoAd. Loads and closes are answered on a later frame; nothing is paid for.
+using System;
+using UnityEngine;
+
+#pragma warning disable 67 // OnAdLeavingApplication: nothing here leaves the application
+
+namespace GoogleMobileAds.Api
+{
+	/// <summary>Banner-like view: shows itself once loaded unless hidden; Visible/Destroyed are readable by the host.</summary>
+	public abstract class AdView
+	{
+		bool hidden;
+
+		public string AdUnitId { get; private set; }
+		public AdSize Size { get; private set; }
+		public AdPosition Position { get; private set; }
+		public bool Loaded { get; private set; }
+		public bool Destroyed { get; private set; }
+		public bool Visible { get { return Loaded && !hidden && !Destroyed; } }
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		protected AdView( string adUnitId, AdSize adSize, AdPosition position ) { AdUnitId = adUnitId; Size = adSize; Position = position; }
+
+		public void LoadAd( AdRequest request )
+		{
+			MobileAds.Load( error => {
+				if( Destroyed ) return;
+				if( error != null ) { if( OnAdFailedToLoad != null ) OnAdFailedToLoad( this, new AdFailedToLoadEventArgs { Message = error } ); return; }
+				Loaded = true;
+				if( OnAdLoaded != null ) OnAdLoaded( this, EventArgs.Empty );
+			} );
+		}
+
+		public void Show() { hidden = false; }
+		public void Hide() { hidden = true; }
+		public void Destroy() { Destroyed = true; }
+	}
+
+	public class BannerView : AdView
+	{
+		public BannerView( string adUnitId, AdSize adSize, AdPosition position ) : base( adUnitId, adSize, position ) {}
+	}
+
+	public class NativeExpressAdView : AdView
+	{
+		public NativeExpressAdView( string adUnitId, AdSize adSize, AdPosition position ) : base( adUnitId, adSize, position ) {}
+	}
+
+	/// <summary>Full-screen ad: Show (when loaded) opens it, it closes on a later frame and must be loaded again.</summary>
+	public class InterstitialAd
+	{
+		bool loaded;
+
+		public string AdUnitId { get; private set; }
+		public bool Showing { get; private set; }
+		public bool Destroyed { get; private set; }
+		public int ShowCount { get; private set; }
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		public InterstitialAd( string adUnitId ) { AdUnitId = adUnitId; }
+
+		public void LoadAd( AdRequest request )
+		{
+			MobileAds.Load( error => {
+				if( Destroyed ) return;
+				if( error != null ) { if( OnAdFailedToLoad != null ) OnAdFailedToLoad( this, new AdFailedToLoadEventArgs { Message = error } ); return; }
+				loaded = true;
+				if( OnAdLoaded != null ) OnAdLoaded( this, EventArgs.Empty );
+			} );
+		}
+
+		public bool IsLoaded() { return loaded && !Destroyed; }
+
+		public void Show()
+		{
+			if( !IsLoaded() || Showing ) return;
+			loaded = false;
+			Showing = true;
+			ShowCount++;
+			if( OnAdOpening != null ) OnAdOpening( this, EventArgs.Empty );
+			StandIns.Later.Run( () => {
+				Showing = false;
+				if( OnAdClosed != null ) OnAdClosed( this, EventArgs.Empty );
+			} );
+		}
+
+		public void Destroy() { Destroyed = true; loaded = false; }
+	}
+
+	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" and closes.</summary>
+	public class RewardBasedVideoAd
+	{
+		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+
+		bool loaded;
+
+		public static RewardBasedVideoAd Instance { get { return instance; } }
+		public bool Showing { get; private set; }
+		public int ShowCount { get; private set; }
+
+		public event EventHandler<EventArgs> OnAdLoaded;
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		public event EventHandler<EventArgs> OnAdOpening;
+		public event EventHandler<EventArgs> OnAdStarted;
+		public event EventHandler<Reward> OnAdRewarded;
+		public event EventHandler<EventArgs> OnAdClosed;
+		public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+		RewardBasedVideoAd() { Host.OnReset += () => { loaded = false; Showing = false; ShowCount = 0; }; }
+
+		public void LoadAd( AdRequest request, string adUnitId )
+		{
+			MobileAds.Load( error => {
+				if( error != null ) { if( OnAdFailedToLoad != null ) OnAdFailedToLoad( this, new AdFailedToLoadEventArgs { Message = error } ); return; }
+				loaded = true;
+				if( OnAdLoaded != null ) OnAdLoaded( this, EventArgs.Empty );
+			} );
+		}
+
+		public bool IsLoaded() { return loaded; }
+
+		public void Show()
+		{
+			if( !loaded || Showing ) return;
+			loaded = false;
+			Showing = true;
+			ShowCount++;
+			if( OnAdOpening != null ) OnAdOpening( this, EventArgs.Empty );
+			if( OnAdStarted != null ) OnAdStarted( this, EventArgs.Empty );
+			StandIns.Later.Run( () => {
+				Showing = false;
+				if( OnAdRewarded != null ) OnAdRewarded( this, new Reward { Type = "coin", Amount = 1 } );
+				if( OnAdClosed != null ) OnAdClosed( this, EventArgs.Empty );
+			} );
+		}
+	}
+}

@@ -1,0 +1,51 @@
+// Stand-in for Unity Ads (UnityEngine.Advertisements): ready from the frame after Initialize while the
+// host/test switch Advertisement.AdsAvailable is true; Show answers Finished on a later frame, or Failed at once.
+using System;
+using StandIns;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback;
+	}
+
+	public static class Advertisement
+	{
+		static bool ready;
+
+		public static bool AdsAvailable = true;
+		public static bool isInitialized { get; private set; }
+		public static bool testMode { get; private set; }
+		public static int ShowCount { get; private set; }
+
+		static Advertisement() { Host.OnReset += () => { AdsAvailable = true; isInitialized = ready = false; ShowCount = 0; }; }
+
+		public static void Initialize( string gameId ) { Initialize( gameId, false ); }
+
+		public static void Initialize( string gameId, bool testMode )
+		{
+			if( isInitialized ) return;
+			isInitialized = true;
+			Advertisement.testMode = testMode;
+			Later.Run( () => ready = true );
+		}
+
+		public static bool IsReady() { return ready && AdsAvailable; }
+		public static bool IsReady( string placementId ) { return IsReady(); }
+
+		public static void Show() { Show( null, null ); }
+		public static void Show( ShowOptions options ) { Show( null, options ); }
+		public static void Show( string placementId ) { Show( placementId, null ); }
+
+		public static void Show( string placementId, ShowOptions options )
+		{
+			Action<ShowResult> cb = options != null ? options.resultCallback : null;
+			if( !IsReady() ) { if( cb != null ) cb( ShowResult.Failed ); return; }
+			ShowCount++;
+			Later.Run( () => { if( cb != null ) cb( ShowResult.Finished ); } );
+		}
+	}
+}
