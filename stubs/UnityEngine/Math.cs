@@ -4,8 +4,6 @@ using System.Globalization;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public struct Vector2 : IEquatable<Vector2>
     {
         public float x, y;
