@@ -40,7 +40,7 @@ namespace UnityEngine
             for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
                  && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (all && t.Assembly == stubs || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsNotSerialized
+                    if (all && t.Assembly == stubs || (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute))
                         && !f.IsInitOnly && Serializable(f.FieldType))
                         list.Add(f);
             return fieldCache[(type, all)] = list.ToArray();

@@ -70,7 +70,7 @@ namespace UnityEngine
             var comps = objects.ToArray().Where(g => g.Live).SelectMany(g => g.comps.ToArray()).Where(c => !(c is Transform)).ToArray();
             foreach (var c in comps) if (!c.started && c.onEnabled) { c.started = true; Call(c, "Start"); }
             foreach (var c in comps) if (c.started && c.onEnabled) Call(c, "Update");
-            foreach (var co in routines.ToArray()) if (Ready(co)) Step(co);
+            foreach (var co in Enumerable.Reverse(routines.ToArray())) if (Ready(co)) Step(co);  // inner (newer) ones first
             routines.RemoveAll(co => co.done);
             foreach (var c in comps) if (c.started && c.onEnabled) Call(c, "LateUpdate");
             GUI.BeginPass();
@@ -89,7 +89,8 @@ namespace UnityEngine
         // Empties the scene at once (OnDisable/OnDestroy run); prefab assets stay.
         public static void Reset()
         {
-            foreach (var g in objects.ToArray()) if (!g.destroyed && !g.IsAsset && g.transform.parentT == null) DestroyNow(g);
+            for (int pass = 0; pass < 10 && objects.Exists(g => !g.IsAsset); pass++)  // OnDestroy may make new objects
+                foreach (var g in objects.ToArray()) if (!g.destroyed && !g.IsAsset && g.transform.parentT == null) DestroyNow(g);
             objects.RemoveAll(g => g.destroyed);
             routines.Clear();
             doomed.Clear();

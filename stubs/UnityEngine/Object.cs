@@ -67,7 +67,7 @@ namespace UnityEngine
 
         public GameObject gameObject => go;
         public Transform transform => go.transform;
-        public override string name { get => go.name; set => go.name = value; }
+        public override string name { get => (object)go == null ? base.name : go.name; set => go.name = value; }
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.tag == t;
 
