@@ -46,6 +46,8 @@ namespace GooglePlayGames
 		public double percentCompleted { get; set; }
 		public bool completed { get { return percentCompleted >= 100.0; } }
 		public bool hidden { get { return false; } }
+		public DateTime lastReportedDate { get; set; }
+		public void ReportProgress( Action<bool> callback ) { PlayGamesPlatform.Instance.ReportProgress( id, percentCompleted, callback ); }
 	}
 
 	public class PlayGamesPlatform : ISocialPlatform
@@ -55,7 +57,8 @@ namespace GooglePlayGames
 		static bool selectUICancelled;
 
 		readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
-		readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
+		readonly Dictionary<string, PlayGamesAchievement> achievements = new Dictionary<string, PlayGamesAchievement>();
+		readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
 		public static bool DebugLogEnabled;
 		public static int AchievementsUIShown, LeaderboardUIShown;
@@ -115,14 +118,24 @@ namespace GooglePlayGames
 
 		public void ReportProgress( string achievementID, double progress, Action<bool> callback )
 		{
-			double old;
-			achievements[achievementID] = achievements.TryGetValue( achievementID, out old ) ? Math.Max( old, progress ) : progress;
+			PlayGamesAchievement a;
+			if( !achievements.TryGetValue( achievementID, out a ) ) achievements[achievementID] = a = new PlayGamesAchievement { id = achievementID };
+			a.percentCompleted = Math.Max( a.percentCompleted, progress );
+			a.lastReportedDate = DateTime.Now;
+			Later.Run( () => { if( callback != null ) callback( true ); } );
+		}
+
+		public void ReportScore( long score, string board, Action<bool> callback )
+		{
+			long best;
+			scores[board] = scores.TryGetValue( board, out best ) ? Math.Max( best, score ) : score;
 			Later.Run( () => { if( callback != null ) callback( true ); } );
 		}
 
 		public void LoadAchievements( Action<IAchievement[]> callback )
 		{
-			var list = achievements.Select( a => (IAchievement)new PlayGamesAchievement { id = a.Key, percentCompleted = a.Value } ).ToArray();
+			var list = achievements.Values.Select( a => (IAchievement)new PlayGamesAchievement {
+				id = a.id, percentCompleted = a.percentCompleted, lastReportedDate = a.lastReportedDate } ).ToArray();
 			Later.Run( () => callback( list ) );
 		}
 

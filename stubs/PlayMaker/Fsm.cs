@@ -62,7 +62,7 @@ namespace HutongGames.PlayMaker
 	public class Fsm
 	{
 		readonly List<FsmState> states = new List<FsmState>();
-		int generation;
+		int generation, entered;
 
 		public string Name { get; set; }
 		public FsmState ActiveState { get; private set; }
@@ -107,7 +107,8 @@ namespace HutongGames.PlayMaker
 			var next = GetState( target );
 			if( next == null ) return;
 			int gen = ++generation;
-			foreach( var a in ActiveState.Actions ) { a.OnExit(); if( gen != generation ) return; }
+			var old = ActiveState.Actions;
+			for( int i = 0; i < entered && i < old.Length; i++ ) { old[i].OnExit(); if( gen != generation ) return; }
 			Enter( next );
 		}
 
@@ -116,7 +117,8 @@ namespace HutongGames.PlayMaker
 			int gen = ++generation;
 			ActiveState = state;
 			foreach( var a in state.Actions ) a.Finished = false;
-			foreach( var a in state.Actions ) { a.OnEnter(); if( gen != generation ) return; }
+			entered = 0;
+			foreach( var a in state.Actions ) { entered++; a.OnEnter(); if( gen != generation ) return; }
 		}
 
 		public void Update()
