@@ -84,12 +84,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
-    public struct Vector4
-    {
-        public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-    }
-
     public struct Quaternion : IEquatable<Quaternion>
     {
         public float x, y, z, w;
@@ -111,17 +105,15 @@ namespace UnityEngine
         {
             get
             {
-                float m12 = 2 * (y * z - w * x);
-                float ex, ey, ez;
-                if (MathF.Abs(m12) < 0.99999f)
+                float m12 = 2 * (y * z - w * x), m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
+                float cx = MathF.Sqrt(m10 * m10 + m11 * m11), ex = MathF.Atan2(-m12, cx), ey, ez;
+                if (cx > 1e-5f)
                 {
-                    ex = MathF.Asin(-m12);
                     ey = MathF.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y));
-                    ez = MathF.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z));
+                    ez = MathF.Atan2(m10, m11);
                 }
                 else
                 {
-                    ex = m12 < 0 ? MathF.PI / 2 : -MathF.PI / 2;
                     ey = MathF.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
                     ez = 0;
                 }
