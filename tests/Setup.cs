@@ -1,0 +1,20 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+internal static class TestSetup
+{
+    [ModuleInitializer]
+    internal static void Init() =>
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid()));
+}
+
+// Every test starts and ends with an empty scene.
+public abstract class SceneTest : IDisposable
+{
+    protected SceneTest() { Host.Reset(); }
+    public void Dispose() { Host.Reset(); }
+}
