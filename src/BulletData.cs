@@ -1,0 +1,41 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Xml;
+
+/// <summary>
+/// Gun tables from Resources/BulletData.xml by key (bd###, bpd### in power mode, and subbd###,
+/// subbpd### for ships with secondary guns): shot interval, burst and pause times, and levels 1-8.
+/// </summary>
+public class BulletData : ScriptableObject
+{
+  static Dictionary<string, BulletData> _dict;
+
+  public float interval;
+  public float stopInterval;
+  public float fireInterval;
+  public BulletLevel[] bulletLevel;
+
+  public static Dictionary<string, BulletData> dict
+  {
+    get
+    {
+      if ( _dict == null )
+      {
+        _dict = new Dictionary<string, BulletData>();
+        XmlDocument xmlDoc = new XmlDocument();
+        xmlDoc.LoadXml( Resources.Load<TextAsset>( "BulletData" ).text );
+        foreach ( XmlElement e in xmlDoc.DocumentElement.GetElementsByTagName( "weapon" ) )
+        {
+          BulletData bd = ScriptableObject.CreateInstance<BulletData>();
+          bd.name = e.GetAttribute( "key" );
+          bd.interval = BulletOption.F( e, "interval" );
+          bd.stopInterval = BulletOption.F( e, "stopInterval" );
+          bd.fireInterval = BulletOption.F( e, "fireInterval" );
+          bd.bulletLevel = BulletLevel.ReadLevels( e );
+          _dict[ bd.name ] = bd;
+        }
+      }
+      return _dict;
+    }
+  }
+}

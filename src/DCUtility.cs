@@ -1,0 +1,40 @@
+using UnityEngine;
+
+/// <summary>
+/// Shared helpers: one-shot effect sounds and the stage's base damage.
+/// </summary>
+public static class DCUtility
+{
+  /// <summary>
+  /// Plays the named clip from AudioProvider once at the origin, at the effect volume; an empty
+  /// name or a muted effect volume plays nothing. With loop the sound repeats until its object is
+  /// destroyed.
+  /// </summary>
+  public static void soundPopAtOrigin( string name, bool loop = false )
+  {
+    if ( string.IsNullOrEmpty( name ) ) return;
+    float volume = SettingData.Instance != null ? SettingData.Instance.effectVolume : 1f;
+    if ( volume <= 0 ) return;
+
+    AudioClip clip = AudioProvider.Instance.GetAudioClip( name );
+    if ( clip == null ) return;
+
+    if ( !loop )
+    {
+      AudioSource.PlayClipAtPoint( clip, Vector3.zero, volume );
+      return;
+    }
+
+    GameObject go = new GameObject( "Loop audio " + name );
+    AudioSource source = go.AddComponent<AudioSource>();
+    source.clip = clip;
+    source.volume = volume;
+    source.loop = true;
+    source.Play();
+  }
+
+  public static int GetBaseDamage( int stage )
+  {
+    return AppData.Instance.stageData[ stage ].baseDamage;
+  }
+}
