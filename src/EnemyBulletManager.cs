@@ -1,7 +1,7 @@
 using UnityEngine;
 
-// An enemy bullet: flies along its facing (EnemyManager turns it toward the player), hits the player,
-// and goes back to the pool.
+// An enemy bullet: flies along its local up, which EnemyManager turns toward the player (AngleToTarget2D),
+// hits the player, and goes back to the pool.
 public class EnemyBulletManager : MonoBehaviour
 {
   public int pow;
@@ -18,7 +18,7 @@ public class EnemyBulletManager : MonoBehaviour
 
   void Update()
   {
-    transform.Translate( speed * Time.deltaTime, 0, 0 );
+    transform.Translate( 0, speed * Time.deltaTime, 0 );
     Vector3 p = transform.position;
     if( Mathf.Abs( p.x ) > range || Mathf.Abs( p.y ) > range )
       PoolManagerUtility.Despawn( string.Empty, transform );
