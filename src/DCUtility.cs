@@ -7,14 +7,14 @@ public static class DCUtility
 {
   /// <summary>
   /// Plays the named clip from AudioProvider once at the origin, at the effect volume; an empty
-  /// name or a muted effect volume plays nothing. With loop the sound repeats until its object is
+  /// name, a muted effect volume or no AudioProvider plays nothing. With loop the sound repeats until its object is
   /// destroyed.
   /// </summary>
   public static void soundPopAtOrigin( string name, bool loop = false )
   {
     if ( string.IsNullOrEmpty( name ) ) return;
     float volume = SettingData.Instance != null ? SettingData.Instance.effectVolume : 1f;
-    if ( volume <= 0 ) return;
+    if ( volume <= 0 || AudioProvider.Instance == null ) return;
 
     AudioClip clip = AudioProvider.Instance.GetAudioClip( name );
     if ( clip == null ) return;
