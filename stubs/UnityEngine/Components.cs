@@ -176,6 +176,7 @@ namespace UnityEngine
         public Rect rect;
         public Sprite() { }
         public Vector2 pivot;
+        public static Sprite Create(Texture2D t, Rect r, Vector2 p) => new Sprite { texture = t, rect = r, pivot = p };
     }
 
     public class ParticleSystem : Component
