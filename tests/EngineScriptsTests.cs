@@ -11,17 +11,6 @@ public class EngineScriptsTests : SceneTest
     static void Near(Vector3 want, Vector3 got, float eps = 1e-4f) =>
         Assert.True((want - got).magnitude < eps, "want " + want + " got " + got);
 
-    // Scene-style: fields are filled before the component wakes, so it is added to an inactive object.
-    static T Make<T>(GameObject go, Action<T> fill) where T : Component
-    {
-        bool was = go.activeSelf;
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        fill(c);
-        go.SetActive(was);
-        return c;
-    }
-
     static Transform At(float x, float y) => new GameObject("p") { transform = { position = new Vector3(x, y, 0) } }.transform;
 
     class Receiver : MonoBehaviour

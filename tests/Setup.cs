@@ -17,4 +17,15 @@ public abstract class SceneTest : IDisposable
 {
     protected SceneTest() { Host.Reset(); }
     public void Dispose() { Host.Reset(); }
+
+    // Scene-style: fields are filled before the component wakes, so it is added to an inactive object.
+    protected static T Make<T>(GameObject go, Action<T> fill) where T : Component
+    {
+        bool was = go.activeSelf;
+        go.SetActive(false);
+        var c = go.AddComponent<T>();
+        fill(c);
+        go.SetActive(was);
+        return c;
+    }
 }
