@@ -107,7 +107,7 @@ namespace GooglePlayGames
 				user.id = ok ? "player-" + user.userName : "";
 				if( DebugLogEnabled ) Debug.Log( "Play Games: sign-in " + ( ok ? "as " + user.userName : "refused" ) );
 				if( callback != null ) callback( ok );
-			} );
+			}, 2 ); // a sign-in round trip: the caller's pending state stays up for a frame
 		}
 
 		public void SignOut()
