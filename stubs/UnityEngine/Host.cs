@@ -68,7 +68,7 @@ namespace UnityEngine
             }
 
             var comps = objects.ToArray().Where(g => g.Live).SelectMany(g => g.comps.ToArray()).Where(c => !(c is Transform)).ToArray();
-            foreach (var c in comps) if (!c.started && c.onEnabled) { c.started = true; Call(c, "Start"); }
+            foreach (var c in comps) if (!c.started && c.onEnabled && !Doomed(c)) { c.started = true; Call(c, "Start"); }
             foreach (var c in comps) if (c.started && c.onEnabled) Call(c, "Update");
             foreach (var co in Enumerable.Reverse(routines.ToArray())) if (Ready(co)) Step(co);  // inner (newer) ones first
             routines.RemoveAll(co => co.done);
@@ -105,6 +105,14 @@ namespace UnityEngine
         }
 
         internal static void DestroyLater(Object obj, float t) => doomed.Add((obj, Time.now + t));
+
+        // As Unity, a script whose object was destroyed before its first frame (say in Awake) never starts.
+        static bool Doomed(Component c)
+        {
+            for (var t = c.transform; t != null; t = t.parentT)
+                if (doomed.Exists(d => d.due <= Time.now && ReferenceEquals(d.obj, t.gameObject))) return true;
+            return doomed.Exists(d => d.due <= Time.now && ReferenceEquals(d.obj, c));
+        }
 
         internal static void DestroyNow(Object obj)
         {
