@@ -11,8 +11,9 @@ public class SaveTests : SceneTest
 {
     static string SavePath => Path.Combine(Application.persistentDataPath, "savedata.xml");
 
-    static SaveDataManager Boot()
+    static SaveDataManager Boot(bool firstRun = false)
     {
+        if (firstRun) File.Delete(SavePath);
         new GameObject("DataClass").AddComponent<DataClass>();
         var sdm = new GameObject("SaveDataManager").AddComponent<SaveDataManager>();
         Host.RunFrames(2);
@@ -36,7 +37,7 @@ public class SaveTests : SceneTest
     [Fact]
     public void SaveUserData_WritesTheChangedDataThroughThePlugin()
     {
-        var sdm = Boot();
+        var sdm = Boot(true);
         Play(DataClass.Instance.userData);
         sdm.SaveUserData();
 
@@ -55,7 +56,7 @@ public class SaveTests : SceneTest
     [Fact]
     public void NewGame_LoadsTheSaveThroughThePlugin()
     {
-        var sdm = Boot();
+        var sdm = Boot(true);
         Play(DataClass.Instance.userData);
         sdm.SaveUserData();
         Host.Reset();
@@ -91,8 +92,7 @@ public class SaveTests : SceneTest
     [Fact]
     public void FirstRun_WritesAndLoadsTheStarterSave()
     {
-        File.Delete(SavePath);
-        Boot();
+        Boot(true);
         var u = DataClass.Instance.userData;
         Assert.True(File.Exists(SavePath));
         Assert.Equal((1, 100, 100, 1f, 10000, 1), (u.Lastship, u.life, u.maxlife, u.attack, u.Wing, u.banner));
@@ -113,7 +113,7 @@ public class SaveTests : SceneTest
     [Fact]
     public void ICloud_SavesAndLoadsBackTheProgress()
     {
-        var sdm = Boot();
+        var sdm = Boot(true);
         var u = DataClass.Instance.userData;
         Play(u);
         var cloud = ICloudManager.GetInstance();
@@ -150,5 +150,106 @@ public class SaveTests : SceneTest
         Assert.False(got);
         AssertPlayed(u);
         Assert.Equal(saved, File.ReadAllText(SavePath));
+    }
+
+    static FsmVar Var(Type t, object v) { var f = new FsmVar(t); f.SetValue(v); return f; }
+
+    static PlayMakerFSM Fsm(params (string name, FsmStateAction[] actions, string[] links)[] states)
+    {
+        var fsm = new GameObject("fsm").AddComponent<PlayMakerFSM>();
+        foreach (var st in states)
+        {
+            var s = fsm.Fsm.AddState(st.name, st.actions);
+            for (int i = 0; i < st.links.Length; i += 2) s.AddTransition(st.links[i], st.links[i + 1]);
+        }
+        return fsm;
+    }
+
+    [Fact]
+    public void PMDataClassBoolTest_MovesTheFsmAsTheMethodAnswers()
+    {
+        var dc = new GameObject("DataClass").AddComponent<DataClass>();
+        var tag = new FsmString { Value = "Player" };
+        var fsm = Fsm(
+            ("check", new FsmStateAction[] { new PMDataClassBoolTest { methodName = "CompareTag", parameters = new[] { new FsmVar(typeof(string)) { NamedVar = tag } }, trueEvent = new FsmEvent("YES"), everyFrame = true } }, new[] { "YES", "yes" }),
+            ("yes", new FsmStateAction[] { new PMDataClassBoolTest { methodName = "CompareTag", parameters = new[] { Var(typeof(string), "Enemy") }, trueEvent = new FsmEvent("YES"), falseEvent = new FsmEvent("NO") } }, new[] { "NO", "no", "YES", "x" }),
+            ("no", new FsmStateAction[0], new string[0]));
+        Host.RunFrames(3);
+        Assert.Equal("check", fsm.ActiveStateName);
+
+        dc.gameObject.tag = "Player";
+        Host.RunFrame();
+        Assert.Equal("no", fsm.ActiveStateName);
+    }
+
+    [Fact]
+    public void PMDataClassIntTest_SendsEveryMatchingEvent()
+    {
+        int id = new GameObject("DataClass").AddComponent<DataClass>().GetInstanceID();
+        var fsm = Fsm(
+            ("check", new FsmStateAction[] { new PMDataClassIntTest { methodName = "GetInstanceID", parameters = new FsmVar[0], compareTo = new FsmInt[] { id, id + 1, id }, sendEvent = new[] { new FsmEvent("A"), new FsmEvent("X"), new FsmEvent("B") } } }, new[] { "A", "a" }),
+            ("a", new FsmStateAction[0], new[] { "X", "x", "B", "b" }),
+            ("b", new FsmStateAction[0], new string[0]),
+            ("x", new FsmStateAction[0], new string[0]));
+        var none = Fsm(("check", new FsmStateAction[] { new PMDataClassIntTest { methodName = "GetInstanceID", parameters = new FsmVar[0], compareTo = new FsmInt[] { id + 1 }, sendEvent = new[] { new FsmEvent("A") } } }, new[] { "A", "a" }),
+            ("a", new FsmStateAction[0], new string[0]));
+        Host.RunFrames(2);
+        Assert.Equal("b", fsm.ActiveStateName);
+        Assert.Equal("check", none.ActiveStateName);
+    }
+
+    [Fact]
+    public void PMDataClassTests_CheckTheMethodNameSignatureAndReturnType()
+    {
+        new GameObject("DataClass").AddComponent<DataClass>();
+        var fsm = Fsm(("check", new FsmStateAction[] { new PMDataClassBoolTest { methodName = "NoSuchMethod", parameters = new FsmVar[0], trueEvent = new FsmEvent("T"), falseEvent = new FsmEvent("F") } }, new[] { "T", "t", "F", "f" }),
+            ("t", new FsmStateAction[0], new string[0]), ("f", new FsmStateAction[0], new string[0]));
+        Host.RunFrames(2);
+        Assert.Equal("check", fsm.ActiveStateName);
+        Assert.Contains(Host.Logs, l => l.Contains("Method Name is invalid: NoSuchMethod"));
+
+        PMDataClassBoolTest Bool(string m, params FsmVar[] p) => new PMDataClassBoolTest { methodName = m, parameters = p };
+        Assert.StartsWith("Parameter count does not match", Bool("CompareTag").ErrorCheck());
+        Assert.StartsWith("Parameters do not match method signature.\nParameter 1 (System.Int32)", Bool("CompareTag", Var(typeof(int), 1)).ErrorCheck());
+        Assert.StartsWith("Store Result is of the wrong type", Bool("GetInstanceID").ErrorCheck());
+        Assert.Equal("", Bool("CompareTag", Var(typeof(string), "x")).ErrorCheck());
+        Assert.StartsWith("Store Result is of the wrong type", new PMDataClassIntTest { methodName = "CompareTag", parameters = new[] { Var(typeof(string), "x") } }.ErrorCheck());
+        Assert.Equal("", new PMDataClassIntTest { methodName = "GetInstanceID", parameters = new FsmVar[0] }.ErrorCheck());
+    }
+
+    [Fact]
+    public void PMBattleMusicPlay_PlaysTheNextClipOnEachEntry_OrReplaysOnExit()
+    {
+        var setting = new GameObject("SettingData").AddComponent<SettingData>();
+        var clips = new[] { new AudioClip { name = "a" }, new AudioClip { name = "b" }, new AudioClip { name = "c" } };
+        var boss = new[] { new AudioClip { name = "x" }, new AudioClip { name = "y" }, new AudioClip { name = "z" } };
+        var fsm = Fsm(("menu", new FsmStateAction[0], new[] { "GO", "battle", "BOSS", "boss" }),
+            ("battle", new FsmStateAction[] { new PMBattleMusicPlay { musicSource = clips, volume = 0.5f } }, new[] { "END", "menu" }),
+            ("boss", new FsmStateAction[] { new PMBattleMusicPlay { musicSource = boss, volume = 0.25f, actionInStateExit = true } }, new[] { "END", "menu" }));
+        Host.RunFrame();
+        AudioClip Playing() => GameObject.Find("MusicManager").GetComponent<AudioSource>().clip;
+
+        setting.musicVolume = 0;
+        fsm.SendEvent("GO");
+        int first = Array.IndexOf(clips, Playing());
+        Assert.Equal((0.5f, 0f), (MusicManager.masterVolume, MusicManager.volume));
+        fsm.SendEvent("END");
+        setting.musicVolume = 0.3f;
+        for (int i = 1; i <= 3; i++)
+        {
+            fsm.SendEvent("GO");
+            Assert.Same(clips[(first + i) % 3], Playing());
+            fsm.SendEvent("END");
+        }
+        Assert.Equal(1f, MusicManager.volume);
+
+        fsm.SendEvent("BOSS");
+        Assert.Same(clips[first], Playing());
+        fsm.SendEvent("END");
+        Assert.Same(boss[first], Playing());
+        Assert.Equal(0.25f, MusicManager.masterVolume);
+        fsm.SendEvent("GO");
+        Assert.Same(clips[(first + 1) % 3], Playing());
+        MusicManager.masterVolume = 1f;
     }
 }
