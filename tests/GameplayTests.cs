@@ -1,0 +1,201 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class GameplayTests : SceneTest
+{
+    class Spawned : MonoBehaviour { public static readonly List<Transform> all = new List<Transform>(); void OnEnable() { all.Add(transform); } }
+
+    const string Sounds = "player_weapon1 player_weapon2 player_missile player_laser player_plasma game_coin game_flower player_damageshield player_dodged player_damage player_down player_appear pop end";
+    PlayMakerFSM game, story, tut;
+    readonly List<int> hpLog = new List<int>();
+    static UserData ud => DataClass.Instance.userData;
+    static GameData gd => DataClass.Instance.gameData;
+
+    static void Run(float s) => Host.RunSeconds(s, 1f / 64);
+    static int Count(string n) => Spawned.all.Count(t => t.name == n);
+    static T[] Live<T>(string n) where T : Component => Object.FindObjectsOfType<T>().Where(c => c.name == n && c.gameObject.activeInHierarchy).ToArray();
+    static int Played(string n) => Object.FindObjectsOfType<AudioSource>().Count(s => s.name == "One shot audio" && s.clip.name == n);
+    static void Near(Vector3 want, Vector3 got, float eps = 1e-3f) => Assert.True((want - got).magnitude < eps, "want " + want + " got " + got);
+    static void Set(object o, string field, object v) => o.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(o, v);
+
+    static GameObject Child(GameObject p, string name, float x = 0, float y = 0)
+    {
+        var g = new GameObject(name);
+        g.transform.SetParent(p.transform);
+        g.transform.localPosition = new Vector3(x, y, 0);
+        return g;
+    }
+
+    static GameObject Prefab(string name, string tag = "Untagged")
+    {
+        var p = Host.NewPrefab(name);
+        p.tag = tag;
+        p.AddComponent<Spawned>();
+        return p;
+    }
+
+    static Collider2D Contact(string tag, string name = "c")
+    {
+        var g = new GameObject(name) { tag = tag };
+        return g.AddComponent<BoxCollider2D>();
+    }
+
+    // moves: "from EVENT to"; the first move's state starts
+    static PlayMakerFSM Fsm(string name, params string[] moves)
+    {
+        var f = new GameObject(name).AddComponent<PlayMakerFSM>();
+        foreach (var m in moves.Select(m => m.Split(' ')))
+        {
+            foreach (var s in new[] { m[0], m[2] }) if (f.Fsm.GetState(s) == null) f.Fsm.AddState(s);
+            f.Fsm.GetState(m[0]).AddTransition(m[1], m[2]);
+        }
+        f.Fsm.Start(moves[0].Split(' ')[0]);
+        return f;
+    }
+
+    static GameObject Plane(int id)
+    {
+        var p = Prefab($"Player{id:000}");
+        var fm = p.AddComponent<FireManager>();
+        fm.respawn = new[] { Child(p, "gun", 0, 1).transform };
+        var tm = p.AddComponent<TiltManager>();
+        tm.anchor = Child(p, "body").transform;
+        tm.tilt = 2;
+        return p;
+    }
+
+    static LaserPointer Pointer(GameObject l)
+    {
+        var g = Child(l, "pointer");
+        var lp = g.AddComponent<LaserPointer>();
+        lp.ps = new[] { Child(g, "a").AddComponent<ParticleSystem>(), Child(g, "b").AddComponent<ParticleSystem>() };
+        return lp;
+    }
+
+    static GameObject Laser()
+    {
+        var l = Prefab("Laser");
+        l.AddComponent<LineRenderer>();
+        l.AddComponent<AudioSource>();
+        var c = l.AddComponent<Curver>();
+        c.obj = Enumerable.Range(0, 6).Select(i => Child(l, "p" + i, i == 2 ? 1 : 0, i * 2).transform).ToArray();
+        var ep = c.obj[5].gameObject.AddComponent<EndPoint>();
+        ep.maxY = 10;
+        ep.angle = 30;
+        c.laserPointer = new[] { Pointer(l), Pointer(l) };
+        c.smoothLine = 4;
+        c.materials = new[] { new Material { name = "laser" }, new Material { name = "plasma" } };
+        return l;
+    }
+
+    static GameObject Shield()
+    {
+        var s = Prefab("shield");
+        s.AddComponent<Animator>();
+        var sa = s.AddComponent<ShieldAnim>();
+        sa.targetRenderer = s.AddComponent<MeshRenderer>();
+        sa.popFxPrefab = Prefab("shieldPop");
+        sa.outFxPrefab = Prefab("shieldOut");
+        return s;
+    }
+
+    // The stage scene: data with a loaded save, settings, the FSMs, controls, providers and the prefabs.
+    void World(int ship)
+    {
+        Spawned.all.Clear();
+        new GameObject("DataClass").AddComponent<DataClass>();
+        new GameObject("SaveDataManager").AddComponent<SaveDataManager>();
+        new GameObject("SettingData").AddComponent<SettingData>();
+        new GameObject("AppData").AddComponent<AppData>();
+        game = Fsm("GameControl", "play GAMEOVER main", "play PATTERNCHANGE pattern");
+        game.gameObject.AddComponent<GameControl>();
+        story = Fsm("Storyboard", "intro NEXT stage", "stage NEXT again", "stage GAMEOVER over");
+        story.gameObject.AddComponent<StoryboardManager>();
+        tut = Fsm("Tutorial", "wait-rightSide ENEMY-RIGHT right", "wait-rightSide ENEMY-LEFT left");
+        tut.gameObject.AddComponent<TutorialControl>();
+        new GameObject("PlayerControl").AddComponent<PlayerControl>();
+        new GameObject("EnemyControl").AddComponent<EnemyControl>();
+        new GameObject("Camera").AddComponent<CameraControl>();
+        var hit = new GameObject("hitDamage");
+        hit.AddComponent<HitDamage>();
+        hit.SetActive(false);
+        Make<GameObjectProvider>(new GameObject("GameObjectProvider"), g => g.objects = new[] { hit });
+        Make<AudioProvider>(new GameObject("AudioProvider"), a => a.clips = Sounds.Split(' ').Select(n => new AudioClip { name = n, length = 99 }).ToArray());
+
+        var prefabs = Enumerable.Range(0, 6).Select(Plane).ToList();
+        foreach (var n in "pBullet1 pBullet2 pBullet3 pBullet4 pBullet5 pSubBullet pMissile".Split(' '))
+        {
+            prefabs.Add(Prefab(n, "bullet"));
+            prefabs.Last().AddComponent<BulletManager>();
+        }
+        foreach (var n in "fx-missileFire ptc-itemGet fx-dodge planeDestroy".Split(' ')) prefabs.Add(Prefab(n));
+        var eb = Prefab("eBullet_1", "ebullet");
+        eb.AddComponent<EnemyBulletManager>();
+        var coin = Prefab("coin");
+        coin.AddComponent<CoinAnim>();
+        var flower = Prefab("flower", "flower");
+        var fa = flower.AddComponent<FlowerAnim>();
+        fa.bound = new FlowerAnim.BoundXY { minX = -3, maxX = 3, minY = -4, maxY = 4 };
+        fa.speed = 2;
+        prefabs.AddRange(new[] { eb, coin, flower, Laser() });
+        Make<PrefabProvider>(new GameObject("PrefabProvider"), p => p.prefabs = prefabs.ToArray());
+        Host.RunFrame();
+        SettingData.Instance.tutorialStep = 1;
+        ud.Lastship = ship;
+    }
+
+    PlaneManager Player()
+    {
+        var go = new GameObject("Player") { tag = "Player" };
+        var anchor = Child(go, "anchor");
+        var pm = Make<PlaneManager>(go, p => { p.anchor = anchor; p.shieldObj = Shield(); p.exp = Prefab("exp"); p.arrivedInterval = 1; });
+        pm.OnPlayerHPChange.OnAction += (max, hp) => hpLog.Add(hp);
+        Resources.Register("Effect/planeDestroy", Prefab("bigBoom"));
+        pm.InitPlanes();
+        Set(pm, "dodge", 0f);
+        return pm;
+    }
+
+    [Fact]
+    public void FireManager_ShootsTheShipsTablesAndFollowsUpgradesAndPowerMode()
+    {
+        World(3);
+        ud.buyPlaneData[3].Primaryweaponlv = 5;
+        ud.buyPlaneData[3].Secondlyweaponlv = 4;
+        Player();
+        PlayerControl.Instance.IsControll = true;
+        Run(0.25f);
+        var first = Live<BulletManager>("pBullet3").Single();
+        Assert.Equal(5f, first.transform.eulerAngles.z, 3);
+        Assert.Equal(30, first.pow);
+        Run(0.05f);
+        Assert.Equal(2, Count("pBullet3"));
+
+        Run(2f);   // one burst: 10 volleys of 2, then a pause; missiles at 1 s and 2 s
+        Assert.Equal(20, Count("pBullet3"));
+        Assert.Equal(4, Count("pMissile"));
+        var fx = Live<Transform>("fx-missileFire").OrderBy(t => t.position.x).ToArray();
+        Near(new Vector3(-0.2f, 1, 0), fx[0].position);
+        Assert.Equal(5f, fx[0].eulerAngles.z, 3);
+        Assert.Equal(10, Played("player_weapon1"));
+        Assert.Equal(2, Played("player_missile"));
+
+        ud.buyPlaneData[2].Primaryweaponlv = 8;
+        ud.buyPlaneData[3].Primaryweaponlv = 1;
+        Run(162 / 64f);
+        Assert.Equal(30, Count("pBullet3"));
+
+        gd.PowerMode = 1;
+        Run(162 / 64f);
+        Assert.Equal(50, Count("pBullet3"));
+        gd.PowerMode = 0;
+        game.SendEvent("GAMEOVER");
+        Run(162 / 64f);
+        Assert.Equal(60, Count("pBullet3"));
+        Assert.Equal(40, Played("player_weapon1"));
+    }
+}
