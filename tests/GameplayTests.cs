@@ -198,4 +198,67 @@ public class GameplayTests : SceneTest
         Assert.Equal(60, Count("pBullet3"));
         Assert.Equal(40, Played("player_weapon1"));
     }
+
+    [Fact]
+    public void Laser_DrawsItsCurveAndHitBoxesAndFollowsPowerPauseHitsAndBosses()
+    {
+        World(6);
+        ud.buyPlaneData[6].Primaryweaponlv = 2;
+        var pm = Player();
+        Run(0.1f);
+        var cv = Spawned.all.Single(t => t.name == "Laser").GetComponent<Curver>();
+        Assert.False(cv.gameObject.activeSelf);
+        PlayerControl.Instance.IsControll = true;
+        Run(0.1f);
+        var line = cv.GetComponent<LineRenderer>();
+        Assert.True(line.enabled);
+        Assert.Equal(0.5f, line.startWidth, 4);
+        Assert.Equal(24, line.positionCount);
+        Near(new Vector3(0, 10.3f, 0.5f), cv.obj[5].position);
+        Near(cv.obj[0].position, line.GetPosition(0));
+        Near(cv.obj[5].position, line.GetPosition(23));
+        Assert.True(line.GetPosition(12).x > 0.01f && line.GetPosition(12).x < 0.5f);
+        var boxes = Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.transform.parent == cv.transform).ToList();
+        Assert.Equal(23, boxes.Count);
+        Assert.All(boxes, b => Assert.True(b.tag == "laser" && b.gameObject.layer == 8 && b.isTrigger && Mathf.Abs(b.size.y - 0.2f) < 1e-4f));
+        var b0 = boxes.Single(b => b.name == "Collider_0");
+        Near((line.GetPosition(0) + line.GetPosition(1)) / 2, b0.transform.position);
+        Assert.Equal(Vector3.Distance(line.GetPosition(0), line.GetPosition(1)), b0.size.x, 4);
+        var offset = cv.materials[0].GetTextureOffset("_MainTex");
+        Run(0.05f);
+        Assert.NotEqual(offset, cv.materials[0].GetTextureOffset("_MainTex"));
+        Assert.Equal(cv.length * 0.13f, cv.materials[0].GetTextureScale("_MainTex").x, 3);
+
+        var boss = new GameObject("boss") { tag = "boss" };
+        boss.transform.position = new Vector3(0, 6, 0);
+        cv.LaserHit(boss.transform);
+        Run(0.05f);
+        Assert.Equal(Vector3.Distance(boss.transform.position, cv.transform.position) - 0.5f, cv.obj[5].localPosition.y, 3);
+        cv.LaserHitEnd(boss.transform);
+        Run(0.05f);
+        Assert.Equal(10f, cv.obj[5].localPosition.y, 3);
+
+        boss.SetActive(false);
+        gd.PowerMode = 1;
+        var audio = cv.GetComponent<AudioSource>();
+        Assert.Same(cv.materials[1], line.sharedMaterial);
+        Assert.True(audio.isPlaying && audio.clip.name == "player_plasma");
+        for (int i = 0; i < 10; i++) { pm.transform.position += new Vector3(0.05f, 0, 0); Host.RunFrame(); }
+        Near(new Vector3(5, 10, 0), cv.obj[5].localPosition);
+        boss.SetActive(true);
+        var near = new GameObject("boss2") { tag = "boss" };
+        near.transform.position = new Vector3(2, 4, 0);
+        Run(0.05f);
+        Near(new Vector3(2, 4, 0.5f), cv.obj[5].position);
+        GameControl.PauseGame();
+        Assert.False(audio.isPlaying);
+        GameControl.ResumeGame();
+        Assert.True(audio.isPlaying);
+        gd.PowerMode = 0;
+        Run(0.05f);
+        Assert.Same(cv.materials[0], line.sharedMaterial);
+        Near(new Vector3(0, 10, 0), cv.obj[5].localPosition);
+        PlayerControl.Instance.IsControll = false;
+        Assert.False(cv.gameObject.activeSelf);
+    }
 }
