@@ -131,6 +131,7 @@ public class GameplayTests : SceneTest
         {
             prefabs.Add(Prefab(n, "bullet"));
             prefabs.Last().AddComponent<BulletManager>();
+            prefabs.Last().AddComponent<BoxCollider2D>();
         }
         foreach (var n in "fx-missileFire ptc-itemGet fx-dodge planeDestroy".Split(' ')) prefabs.Add(Prefab(n));
         var eb = Prefab("eBullet_1", "ebullet");
@@ -260,5 +261,61 @@ public class GameplayTests : SceneTest
         Near(new Vector3(0, 10, 0), cv.obj[5].localPosition);
         PlayerControl.Instance.IsControll = false;
         Assert.False(cv.gameObject.activeSelf);
+    }
+
+    static void Path(string name, params Vector3[] nodes) => Make<iTweenPath>(new GameObject(name), p => { p.pathName = name; p.nodes = nodes.ToList(); });
+
+    static EnemyManager Enemy(int hp, int fireLevel, params PatternItem[] legs)
+    {
+        var e = Prefab("enemy", "enemy");
+        Child(e, "anchor");
+        var em = e.AddComponent<EnemyManager>();
+        em.speed = 4;
+        em.fireLevel = fireLevel;
+        em.exp = Prefab("boom");
+        em = PoolManagerUtility.Spawn("", e).GetComponent<EnemyManager>();
+        em.Init(new PatternOption { hp = hp, enemyPosition = new Vector3(0, 1, 0), pattern = legs });
+        return em;
+    }
+
+    [Fact]
+    public void EnemyManager_FliesItsPatternsShootsAtThePlayerAndDiesByBullets()
+    {
+        World(1);
+        Player();
+        Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
+        Path("down", new Vector3(4, 5, 0), new Vector3(4, -1, 0));
+        var em = Enemy(100, 7, new PatternItem { patternName = "right" }, new PatternItem { patternName = "down", patternSpeed = 3 });
+        Run(1.05f);
+        Near(new Vector3(0.2f, 6, 0), em.transform.position, 0.05f);
+        Near(Vector3.right, em.transform.up, 0.01f);
+        var eb = Live<EnemyBulletManager>("eBullet_1").Single();
+        Near(Vector3.down, eb.transform.up, 0.05f);
+        Assert.Equal(100, eb.pow);
+        Run(1.0f);
+        var anchor = em.transform.Find("anchor");
+        Assert.True(Quaternion.Angle(Quaternion.identity, anchor.localRotation) > 0.5f);
+        Run(0.05f);
+        Assert.Equal(1, Count("eBullet_1"));
+        Run(0.4f);
+        Near(new Vector3(4, 4.5f, 0), em.transform.position, 0.1f);
+        Near(Vector3.down, em.transform.up, 0.01f);
+        Assert.Equal(2, Count("eBullet_1"));
+
+        var shot = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("pBullet1")).GetComponent<BulletManager>();
+        shot.pow = 30;
+        em.SendMessage("OnTriggerEnter2D", shot.GetComponent<Collider2D>());
+        Assert.Equal(70, em.hp);
+        Assert.False(shot.gameObject.activeSelf);
+        for (int i = 0; i < 3; i++)
+        {
+            shot = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("pBullet1")).GetComponent<BulletManager>();
+            em.SendMessage("OnTriggerEnter2D", shot.GetComponent<Collider2D>());
+        }
+        Assert.False(em.gameObject.activeSelf);
+        Vector3 at = em.transform.position;
+        Near(at, Live<Transform>("boom").Single().position);
+        Near(at, Live<CoinAnim>("coin").Single().transform.position);
+        Near(at, Live<FlowerAnim>("flower").Single().transform.position);
     }
 }
