@@ -159,9 +159,9 @@ public class EnemyManager : MonoBehaviour {
             if( cv != null ) {
                 cv.LaserHit( myTf.position, false );
             }
-            // Count is checked before this laser's name is added, so this runs when exactly one
-            // laser was already touching; cv holds the Curver that LaserHit is called on.
-            if( laserIDList.Count == 1 ) {
+            // Count is checked before this laser's name is added, so this runs on the first
+            // laser contact; cv holds the Curver that LaserHit is called on.
+            if( laserIDList.Count == 0 ) {
                 BoxCollider2D bc = other as BoxCollider2D;
                 // Damage per second scales with the laser collider's height; a size.y of 0.3 gives
                 // about 200.
