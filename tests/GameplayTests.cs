@@ -318,4 +318,54 @@ public class GameplayTests : SceneTest
         Near(at, Live<CoinAnim>("coin").Single().transform.position);
         Near(at, Live<FlowerAnim>("flower").Single().transform.position);
     }
+
+    [Fact]
+    public void EnemyManager_ReversesOrRepeatsAsFlagged()
+    {
+        World(1);
+        Player();
+        Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
+        var back = Enemy(100, 0, new PatternItem { patternName = "right", autoReverse = true });
+        var again = Enemy(100, 0, new PatternItem { patternName = "right", isRepeat = true });
+        Run(3f);
+        Near(new Vector3(0, 6, 0), back.transform.position, 0.1f);
+        Near(Vector3.left, back.transform.up, 0.01f);
+        Near(new Vector3(0, 6, 0), again.transform.position, 0.1f);
+        Near(Vector3.right, again.transform.up, 0.01f);
+        Assert.Equal(0, Count("eBullet_1"));
+    }
+
+    [Fact]
+    public void EnemyManager_LaserDamagesInBatchesKillsWhenStrongerAndNoListKillsSilently()
+    {
+        World(1);
+        Player();
+        Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
+        var laser = new GameObject("laser").AddComponent<Curver>();
+        var beam = (BoxCollider2D)Contact("laser", "Collider_0");
+        beam.size = new Vector2(1, 0.3f);
+        beam.transform.SetParent(laser.transform);
+        var em = Enemy(1000, 0, new PatternItem { patternName = "right" });
+        em.SendMessage("OnTriggerEnter2D", beam);
+        Run(0.05f);
+        Assert.Equal(1000, em.hp);
+        Run(0.1f);
+        Assert.Equal(1000 - (int)(200.1f * 7 / 64), em.hp);
+        Run(0.5f);
+        Assert.Equal(1000 - 6 * (int)(200.1f * 7 / 64), em.hp);
+        em.SendMessage("OnTriggerExit2D", beam);
+        Run(0.5f);
+        Assert.Equal(1000 - 6 * (int)(200.1f * 7 / 64), em.hp);
+
+        gd.PowerMode = 1;
+        var weak = Enemy(250, 0, new PatternItem { patternName = "right" });
+        weak.SendMessage("OnTriggerEnter2D", beam);
+        Assert.False(weak.gameObject.activeSelf);
+        Assert.Single(Live<CoinAnim>("coin"));
+
+        em.DestructionNoList();
+        Assert.False(em.gameObject.activeSelf);
+        Assert.Equal(2, Count("boom"));
+        Assert.Equal(1, Count("coin"));
+    }
 }
