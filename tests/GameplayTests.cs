@@ -368,4 +368,59 @@ public class GameplayTests : SceneTest
         Assert.Equal(2, Count("boom"));
         Assert.Equal(1, Count("coin"));
     }
+
+    [Fact]
+    public void PlaneManager_FliesInUnderItsShieldTakesHitsInOrderAndGoesDown()
+    {
+        World(3);
+        gd.Shield = ud.Shield = 1;
+        var pm = Player();
+        Assert.Equal("Player002", pm.mainPlanes.name);
+        Assert.Same(pm.anchor.transform, pm.mainPlanes.transform.parent);
+        Assert.Equal(new[] { 100 }, hpLog);
+        pm.StartAnim();
+        Assert.Equal(-7f, pm.mainPlanes.transform.localPosition.y);
+        var enemy = Contact("enemy");
+        var shield = Spawned.all.Single(t => t.name == "shield");
+        Run(0.5f);
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Assert.Equal(100, pm.hp);
+        Assert.Equal("hit", shield.GetComponent<Animator>().currentState);
+        Run(1f);
+        Near(Vector3.zero, pm.mainPlanes.transform.localPosition, 0.1f);
+        Assert.Equal("stage", story.ActiveStateName);
+        Run(2f);
+        Assert.False(shield.gameObject.activeSelf);
+        Assert.Equal("stage", story.ActiveStateName);
+
+        var hit = GameObjectProvider.Instance.GetObject("hitDamage");
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Assert.True(hit.activeSelf && shield.gameObject.activeSelf);
+        Assert.Equal((100, 0, 0), (pm.hp, gd.Shield, ud.Shield));
+        Assert.Contains(Host.Logs, l => l.Contains("SaveUserData"));
+        Run(3.5f);
+        Assert.False(hit.activeSelf || shield.gameObject.activeSelf);
+        var cam = CameraControl.Instance.transform;
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Assert.Equal(90, hpLog.Last());
+        Assert.Equal(1, Played("player_damage"));
+        Host.RunFrame();
+        Assert.NotEqual(Vector3.zero, cam.localPosition);
+        Run(0.5f);
+        Assert.Equal(Vector3.zero, cam.localPosition);
+        Assert.False(hit.activeSelf);
+
+        var shot = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("eBullet_1")).GetComponent<EnemyBulletManager>();
+        shot.pow = 95;
+        shot.gameObject.AddComponent<BoxCollider2D>();
+        PlayerControl.Instance.IsControll = true;
+        pm.SendMessage("OnTriggerEnter2D", shot.GetComponent<Collider2D>());
+        Assert.Equal(new[] { 100, 90, 0 }, hpLog);
+        Assert.False(shot.gameObject.activeSelf);
+        Assert.False(PlayerControl.Instance.IsControll);
+        Assert.Equal("over", story.ActiveStateName);
+        Near(pm.mainPlanes.transform.position, Live<Transform>("bigBoom").Single().position);
+        Host.RunFrame();
+        Assert.True(pm.mainPlanes == null);
+    }
 }
