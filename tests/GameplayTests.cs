@@ -423,4 +423,92 @@ public class GameplayTests : SceneTest
         Host.RunFrame();
         Assert.True(pm.mainPlanes == null);
     }
+
+    [Fact]
+    public void PlaneManager_IgnoresHitsInTutorialAndClearThenDodges()
+    {
+        World(1);
+        var pm = Player();
+        Run(3.5f);
+        var enemy = Contact("enemy");
+        SettingData.Instance.tutorialStep = 0;
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        SettingData.Instance.tutorialStep = 1;
+        gd.gameMode = DCGameMode.Tutorial;
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        gd.gameMode = DCGameMode.Normal;
+        gd.StageClear = 1;
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Assert.Equal(100, pm.hp);
+        gd.StageClear = 0;
+        Set(pm, "dodge", 1000f);
+        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Assert.Equal(100, pm.hp);
+        Assert.Single(Live<Transform>("fx-dodge"));
+        Assert.Equal(1, Played("player_dodged"));
+        Assert.Equal(0, Played("player_damage"));
+    }
+
+    [Fact]
+    public void PlaneManager_LaserAndBossContactHurtOverTimeAndFlowersAddWings()
+    {
+        World(1);
+        var pm = Player();
+        Run(3.5f);
+        var laser = Contact("eLaser");
+        pm.SendMessage("OnTriggerEnter2D", laser);
+        for (int i = 0; i < 100; i++) { Host.RunFrame(0.01f); pm.SendMessage("OnTriggerStay2D", laser); }
+        Assert.InRange(pm.hp, 50, 60);
+        Assert.Equal(0, pm.hp % 5);
+        int hp = pm.hp;
+        var boss = Contact("boss");
+        pm.SendMessage("OnTriggerEnter2D", boss);
+        for (int i = 0; i < 120; i++) { Host.RunFrame(0.01f); pm.SendMessage("OnTriggerStay2D", boss); }
+        Assert.Equal(hp - 30, pm.hp);
+
+        int wing = ud.Wing;
+        var flower = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("flower"));
+        flower.gameObject.AddComponent<BoxCollider2D>();
+        flower.GetComponent<FlowerAnim>().Init(Vector3.zero);
+        pm.SendMessage("OnTriggerEnter2D", flower.GetComponent<Collider2D>());
+        Assert.Equal(wing + 1, ud.Wing);
+        Assert.False(flower.gameObject.activeSelf);
+        Assert.Single(Live<Transform>("ptc-itemGet"));
+        Assert.Equal(1, Played("game_flower"));
+    }
+
+    [Fact]
+    public void PlaneManager_TutorialSideStepsTellWhichSideWasReached()
+    {
+        World(1);
+        var pm = Player();
+        gd.gameMode = DCGameMode.Tutorial;
+        pm.transform.position = new Vector3(4.5f, 0, 0);
+        Host.RunFrame();
+        Assert.Equal("wait-rightSide", tut.ActiveStateName);
+        pm.transform.position = new Vector3(-5.5f, 0, 0);
+        Host.RunFrame();
+        Assert.Equal("left", tut.ActiveStateName);
+    }
+
+    [Fact]
+    public void TiltManager_BanksTowardTheMoveAndEasesBack()
+    {
+        World(1);
+        var pm = Player();
+        var body = pm.mainPlanes.transform.Find("body");
+        PlayerControl.Instance.IsControll = true;
+        Host.RunFrame();
+        for (int i = 0; i < 30; i++) { pm.transform.position += new Vector3(0.05f, 0, 0); Host.RunFrame(); }
+        Assert.Equal(PlaneDir.right, pm.mainPlanes.GetComponent<TiltManager>().currentDir);
+        Assert.True(Quaternion.Angle(Quaternion.Euler(0, -45, 0), body.localRotation) < 1f);
+        Run(1.5f);
+        Assert.True(Quaternion.Angle(Quaternion.identity, body.localRotation) < 1f);
+        pm.transform.position += new Vector3(-1, 0, 0);
+        Host.RunFrame();
+        Assert.True(Quaternion.Angle(Quaternion.identity, body.localRotation) > 1f);
+        PlayerControl.Instance.IsControll = false;
+        Host.RunFrame();
+        Assert.Equal(Quaternion.identity, body.localRotation);
+    }
 }
