@@ -9,9 +9,8 @@ public class BulletLevelTest : MonoBehaviour {
 
 	void Start () {
 		type = DataClass.Instance.userData.Lastship;
-		// The starting level is read from plane 0, not from type. Edits are then written to
-		// buyPlaneData[type].
-		amount = DataClass.Instance.userData.buyPlaneData[0].Primaryweaponlv;
+		// The starting level is read from the current plane, where edits are then written.
+		amount = DataClass.Instance.userData.buyPlaneData[type].Primaryweaponlv;
 		Display ();
 
 		DataClass.Instance.userData.OnPlayerChange.OnAction += PlanesTypeChange; 
