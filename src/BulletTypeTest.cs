@@ -7,7 +7,7 @@ public class BulletTypeTest : MonoBehaviour {
     int amount = 0;
 
 	void Start () {
-		amount = DataClass.Instance.userData.Lastship;
+		amount = DataClass.Instance.userData.Lastship - 1;
 		Display ();
 	}
 
@@ -39,7 +39,7 @@ public class BulletTypeTest : MonoBehaviour {
 
 	void SettingPlanes(int type)
 	{
-		DataClass.Instance.userData.Lastship = amount;
+		DataClass.Instance.userData.Lastship = amount + 1;
 
 		Display ();
         // Every ship change fires GAMEOVER on the game FSM, so the current run restarts with the
