@@ -111,9 +111,9 @@ public class GameplayTests : SceneTest
         new GameObject("SaveDataManager").AddComponent<SaveDataManager>();
         new GameObject("SettingData").AddComponent<SettingData>();
         new GameObject("AppData").AddComponent<AppData>();
-        game = Fsm("GameControl", "play GAMEOVER main", "play PATTERNCHANGE pattern");
+        game = Fsm("GameControl", "play GAMEOVER main", "play PATTERNCHANGE pattern", "pattern PATTERNCHANGE play", "pattern GAMEOVER main");
         game.gameObject.AddComponent<GameControl>();
-        story = Fsm("Storyboard", "intro NEXT stage", "stage NEXT again", "stage GAMEOVER over");
+        story = Fsm("Storyboard", "intro NEXT stage", "stage NEXT again", "stage GAMEOVER over", "intro GAMEOVER over");
         story.gameObject.AddComponent<StoryboardManager>();
         tut = Fsm("Tutorial", "wait-rightSide ENEMY-RIGHT right", "wait-rightSide ENEMY-LEFT left");
         tut.gameObject.AddComponent<TutorialControl>();
@@ -510,5 +510,136 @@ public class GameplayTests : SceneTest
         PlayerControl.Instance.IsControll = false;
         Host.RunFrame();
         Assert.Equal(Quaternion.identity, body.localRotation);
+    }
+
+    [Fact]
+    public void Pickups_CoinFliesToThePlayerAndFlowerBouncesTenSeconds()
+    {
+        World(1);
+        Player();
+        gd.EnemyExplode("ENEMY", new Vector3(1, 2, 0));
+        var coin = Live<CoinAnim>("coin").Single().transform;
+        var flower = Live<FlowerAnim>("flower").Single().transform;
+        Run(0.5f);
+        Assert.Equal(0.5f, coin.localScale.x, 1);
+        Run(0.95f);
+        Assert.False(coin.gameObject.activeSelf);
+        Assert.Equal(1, gd.GetCoin);
+        Near(Vector3.zero, Live<Transform>("ptc-itemGet").Single().position);
+        Assert.Equal(1, Played("game_coin"));
+        for (int i = 0; i < 540; i++)
+        {
+            Host.RunFrame(1f / 64);
+            Assert.True(Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f);
+        }
+        Run(20f);
+        Assert.False(Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f);
+    }
+
+    [Fact]
+    public void WeaponPreview_ShowsTheFiringPlaneHoveringUntiltedInItsViewport()
+    {
+        World(3);
+        ud.buyPlaneData[3].Primaryweaponlv = 5;
+        var cam = new GameObject("subCam") { tag = "SubCamera" };
+        var anchor = Child(cam, "anchor");
+        var view = cam.AddComponent<Camera>();
+        var wcm = Make<WeaponCameraManager>(cam, w => w.anchor = anchor);
+        var ui = new GameObject("ui") { tag = "UICam" }.AddComponent<Camera>();
+        Transform bl = Child(ui.gameObject, "bl", -1, -2).transform, tr = Child(ui.gameObject, "tr", 2, 1).transform;
+        Make<CamViewportUpdate>(new GameObject("vp"), v => { v.cameraTag = "SubCamera"; v.uiCamTag = "UICam"; v.blPoint = bl; v.trPoint = tr; });
+        PlayerControl.Instance.IsControll = true;
+        wcm.InitPlanes(1);
+        var plane = anchor.transform.GetChild(0);
+        Assert.Equal("Player002", plane.name);
+        Run(1f);
+        Assert.True(Count("pBullet3") > 2);
+        Assert.True(plane.localPosition.magnitude > 0.1f);
+        Assert.Equal(Quaternion.identity, plane.Find("body").localRotation);
+        Vector3 b = ui.WorldToViewportPoint(bl.position), t = ui.WorldToViewportPoint(tr.position);
+        Near(new Vector3(b.x, b.y, 0), new Vector3(view.rect.x, view.rect.y, 0));
+        Near(t - b, new Vector3(view.rect.width, view.rect.height, t.z - b.z));
+        wcm.SetWeaponLv(0, 2);
+        int n = Count("pBullet3");
+        Run(3f);
+        Assert.Equal(n, Count("pBullet3"));
+        Assert.True(Count("pMissile") > 0);
+        cam.SetActive(false);
+        Host.RunFrame();
+        Assert.False(plane);
+    }
+
+    [Fact]
+    public void Effects_SoundOncePerFrameAsParticlesComeAndGoAndFxGoBackToThePool()
+    {
+        World(1);
+        var go = new GameObject("ptc");
+        var ps = go.AddComponent<ParticleSystem>();
+        Make<ParticleEmitToSoundPop>(go, p => { p.OnBirthSound = "pop"; p.OnDeathSound = "end"; });
+        Host.RunFrame();
+        ps.Emit(3);
+        Host.RunFrames(2);
+        ps.Emit(1);
+        Host.RunFrame();
+        ps.Clear();
+        Host.RunFrame();
+        Assert.Equal((2, 1), (Played("pop"), Played("end")));
+        var fxPrefab = Prefab("fx");
+        fxPrefab.AddComponent<FXDestroyObject>();
+        var fx = PoolManagerUtility.Spawn("fx", fxPrefab);
+        fx.GetComponent<FXDestroyObject>().EndAnimation();
+        Assert.False(fx.gameObject.activeSelf);
+        Assert.Same(fx, PoolManagerUtility.Spawn("fx", fxPrefab));
+    }
+
+    [Fact]
+    public void DebugTools_StepLevelsPatternsAndShipsAndForceTheEnds()
+    {
+        World(3);
+        ud.buyPlaneData[3].Primaryweaponlv = 5;
+        ud.buyPlaneData[3].Secondlyweaponlv = 2;
+        ud.buyPlaneData[0].Primaryweaponlv = 1;
+        var pm = Player();
+        var fm = pm.mainPlanes.GetComponent<FireManager>();
+        System.Func<Text> text = () => new GameObject("t").AddComponent<Text>();
+        var bl = Make<BulletLevelTest>(new GameObject("bl"), c => c.con = text());
+        var ml = Make<MissileLevelTest>(new GameObject("ml"), c => c.con = text());
+        var bt = Make<BulletTypeTest>(new GameObject("bt"), c => c.con = text());
+        var pl = Make<PatternLevelTest>(new GameObject("pl"), c => c.con = text());
+        var dd = Make<DebugData>(new GameObject("dd"), c => { c.MainPM = text(); c.bhpUI = new GameObject("bhp").AddComponent<BossHPGaugeUI>(); });
+        Host.RunFrame();
+        bl.ButtonAct_Right();
+        ml.ButtonAct_Left();
+        Assert.Equal((6, 1), (fm.bulletLevel, fm.missileLevel));
+        for (int i = 0; i < 4; i++) bl.ButtonAct_Right();
+        Assert.Equal(8, ud.buyPlaneData[3].Primaryweaponlv);
+
+        Assert.Equal("pattern", game.ActiveStateName);
+        pl.ButtonAct_Left();
+        Assert.Equal((PatternData.dict.Count - 1, "play"), (gd.GamePattern, game.ActiveStateName));
+        pl.ButtonAct_Right();
+        Assert.Equal(0, gd.GamePattern);
+
+        gd.StageClear = 2;
+        var boss = new GameObject("boss") { tag = "boss" };
+        dd.bhpUI.bossTime = 30;
+        dd.ButtonAct_Destroy3();
+        Host.RunFrame();
+        Assert.Equal("StageClear : 2", dd.MainPM.text);
+        Assert.Equal(AppData.Instance.stageData[0].patternOrder.Length - 1, gd.GamePatternOrder);
+        Assert.False(boss);
+        gd.Resurrection = 1;
+        dd.ButtonAct_Destroy2();
+        Assert.Equal((0f, "over"), (dd.bhpUI.bossTime, story.ActiveStateName));
+        Assert.Single(Live<Transform>("planeDestroy"));
+
+        bt.ButtonAct_Left();
+        bt.ButtonAct_Left();
+        Assert.Equal((1, "main"), (ud.Lastship, game.ActiveStateName));
+        pm.InitPlanes();
+        Host.RunFrame();
+        Assert.Equal("Player000", pm.mainPlanes.name);
+        bt.ButtonAct_Left();
+        Assert.Equal(6, ud.Lastship);
     }
 }
