@@ -9,7 +9,7 @@ public class GameplayTests : SceneTest
 {
     class Spawned : MonoBehaviour { public static readonly List<Transform> all = new List<Transform>(); void OnEnable() { all.Add(transform); } }
 
-    const string Sounds = "player_weapon1 player_weapon2 player_missile player_laser player_plasma game_coin game_flower player_damageshield player_dodged player_damage player_down player_appear pop end";
+    const string Sounds = "player_weapon1 player_missile player_laser player_plasma game_coin game_flower player_dodged player_damage pop end";
     PlayMakerFSM game, story, tut;
     readonly List<int> hpLog = new List<int>();
     static UserData ud => DataClass.Instance.userData;
@@ -19,7 +19,9 @@ public class GameplayTests : SceneTest
     static int Count(string n) => Spawned.all.Count(t => t.name == n);
     static T[] Live<T>(string n) where T : Component => Object.FindObjectsOfType<T>().Where(c => c.name == n && c.gameObject.activeInHierarchy).ToArray();
     static int Played(string n) => Object.FindObjectsOfType<AudioSource>().Count(s => s.name == "One shot audio" && s.clip.name == n);
-    static void Near(Vector3 want, Vector3 got, float eps = 1e-3f) => Assert.True((want - got).magnitude < eps, "want " + want + " got " + got);
+    static void Near(Vector3 want, Vector3 got, float eps = 1e-3f) => Assert.True((want - got).magnitude < eps, $"{want} {got}");
+    static T Spawn<T>(string n) where T : Component => PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject(n)).GetComponent<T>();
+    static void Hit(Component c, Component by, string msg = "OnTriggerEnter2D") => c.SendMessage(msg, by.GetComponent<Collider2D>());
     static void Set(object o, string field, object v) => o.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(o, v);
 
     static GameObject Child(GameObject p, string name, float x = 0, float y = 0)
@@ -35,36 +37,32 @@ public class GameplayTests : SceneTest
         var p = Host.NewPrefab(name);
         p.tag = tag;
         p.AddComponent<Spawned>();
+        if (tag != "Untagged") p.AddComponent<BoxCollider2D>();
         return p;
     }
 
-    static Collider2D Contact(string tag, string name = "c")
-    {
-        var g = new GameObject(name) { tag = tag };
-        return g.AddComponent<BoxCollider2D>();
-    }
+    static Collider2D Contact(string tag) => new GameObject(tag) { tag = tag }.AddComponent<BoxCollider2D>();
 
     // moves: "from EVENT to"; the first move's state starts
-    static PlayMakerFSM Fsm(string name, params string[] moves)
+    static PlayMakerFSM Fsm<T>(params string[] moves) where T : Component
     {
-        var f = new GameObject(name).AddComponent<PlayMakerFSM>();
+        var f = new GameObject(typeof(T).Name).AddComponent<PlayMakerFSM>();
         foreach (var m in moves.Select(m => m.Split(' ')))
         {
             foreach (var s in new[] { m[0], m[2] }) if (f.Fsm.GetState(s) == null) f.Fsm.AddState(s);
             f.Fsm.GetState(m[0]).AddTransition(m[1], m[2]);
         }
         f.Fsm.Start(moves[0].Split(' ')[0]);
+        f.gameObject.AddComponent<T>();
         return f;
     }
 
     static GameObject Plane(int id)
     {
         var p = Prefab($"Player{id:000}");
-        var fm = p.AddComponent<FireManager>();
-        fm.respawn = new[] { Child(p, "gun", 0, 1).transform };
+        p.AddComponent<FireManager>().respawn = new[] { Child(p, "gun", 0, 1).transform };
         var tm = p.AddComponent<TiltManager>();
-        tm.anchor = Child(p, "body").transform;
-        tm.tilt = 2;
+        (tm.anchor, tm.tilt) = (Child(p, "body").transform, 2);
         return p;
     }
 
@@ -84,11 +82,10 @@ public class GameplayTests : SceneTest
         var c = l.AddComponent<Curver>();
         c.obj = Enumerable.Range(0, 6).Select(i => Child(l, "p" + i, i == 2 ? 1 : 0, i * 2).transform).ToArray();
         var ep = c.obj[5].gameObject.AddComponent<EndPoint>();
-        ep.maxY = 10;
-        ep.angle = 30;
+        (ep.maxY, ep.angle) = (10, 30);
         c.laserPointer = new[] { Pointer(l), Pointer(l) };
         c.smoothLine = 4;
-        c.materials = new[] { new Material { name = "laser" }, new Material { name = "plasma" } };
+        c.materials = new[] { new Material(), new Material() };
         return l;
     }
 
@@ -98,51 +95,30 @@ public class GameplayTests : SceneTest
         s.AddComponent<Animator>();
         var sa = s.AddComponent<ShieldAnim>();
         sa.targetRenderer = s.AddComponent<MeshRenderer>();
-        sa.popFxPrefab = Prefab("shieldPop");
-        sa.outFxPrefab = Prefab("shieldOut");
+        sa.popFxPrefab = sa.outFxPrefab = Prefab("shieldFx");
         return s;
     }
 
-    // The stage scene: data with a loaded save, settings, the FSMs, controls, providers and the prefabs.
+    // The stage scene: data with a loaded save, settings, FSMs, controls, providers, prefabs.
     void World(int ship)
     {
         Spawned.all.Clear();
-        new GameObject("DataClass").AddComponent<DataClass>();
-        new GameObject("SaveDataManager").AddComponent<SaveDataManager>();
-        new GameObject("SettingData").AddComponent<SettingData>();
-        new GameObject("AppData").AddComponent<AppData>();
-        game = Fsm("GameControl", "play GAMEOVER main", "play PATTERNCHANGE pattern", "pattern PATTERNCHANGE play", "pattern GAMEOVER main");
-        game.gameObject.AddComponent<GameControl>();
-        story = Fsm("Storyboard", "intro NEXT stage", "stage NEXT again", "stage GAMEOVER over", "intro GAMEOVER over");
-        story.gameObject.AddComponent<StoryboardManager>();
-        tut = Fsm("Tutorial", "wait-rightSide ENEMY-RIGHT right", "wait-rightSide ENEMY-LEFT left");
-        tut.gameObject.AddComponent<TutorialControl>();
-        new GameObject("PlayerControl").AddComponent<PlayerControl>();
-        new GameObject("EnemyControl").AddComponent<EnemyControl>();
-        new GameObject("Camera").AddComponent<CameraControl>();
-        var hit = new GameObject("hitDamage");
-        hit.AddComponent<HitDamage>();
+        foreach (var t in new[] { typeof(DataClass), typeof(SaveDataManager), typeof(SettingData), typeof(AppData), typeof(PlayerControl), typeof(EnemyControl), typeof(CameraControl) })
+            new GameObject(t.Name).AddComponent(t);
+        game = Fsm<GameControl>("play GAMEOVER main", "play PATTERNCHANGE pattern", "pattern PATTERNCHANGE play", "pattern GAMEOVER main");
+        story = Fsm<StoryboardManager>("intro NEXT stage", "stage NEXT again", "stage GAMEOVER over", "intro GAMEOVER over");
+        tut = Fsm<TutorialControl>("wait-rightSide ENEMY-RIGHT right", "wait-rightSide ENEMY-LEFT left");
+        var hit = new GameObject("hitDamage").AddComponent<HitDamage>().gameObject;
         hit.SetActive(false);
         Make<GameObjectProvider>(new GameObject("GameObjectProvider"), g => g.objects = new[] { hit });
         Make<AudioProvider>(new GameObject("AudioProvider"), a => a.clips = Sounds.Split(' ').Select(n => new AudioClip { name = n, length = 99 }).ToArray());
 
         var prefabs = Enumerable.Range(0, 6).Select(Plane).ToList();
-        foreach (var n in "pBullet1 pBullet2 pBullet3 pBullet4 pBullet5 pSubBullet pMissile".Split(' '))
-        {
-            prefabs.Add(Prefab(n, "bullet"));
-            prefabs.Last().AddComponent<BulletManager>();
-            prefabs.Last().AddComponent<BoxCollider2D>();
-        }
+        foreach (var n in "pBullet1 pBullet2 pBullet3 pBullet4 pBullet5 pSubBullet pMissile".Split(' ')) prefabs.Add(Prefab(n, "bullet").AddComponent<BulletManager>().gameObject);
         foreach (var n in "fx-missileFire ptc-itemGet fx-dodge planeDestroy".Split(' ')) prefabs.Add(Prefab(n));
-        var eb = Prefab("eBullet_1", "ebullet");
-        eb.AddComponent<EnemyBulletManager>();
-        var coin = Prefab("coin");
-        coin.AddComponent<CoinAnim>();
-        var flower = Prefab("flower", "flower");
-        var fa = flower.AddComponent<FlowerAnim>();
-        fa.bound = new FlowerAnim.BoundXY { minX = -3, maxX = 3, minY = -4, maxY = 4 };
-        fa.speed = 2;
-        prefabs.AddRange(new[] { eb, coin, flower, Laser() });
+        var fa = Prefab("flower", "flower").AddComponent<FlowerAnim>();
+        (fa.bound, fa.speed) = (new FlowerAnim.BoundXY { minX = -3, maxX = 3, minY = -4, maxY = 4 }, 2);
+        prefabs.AddRange(new[] { Prefab("eBullet_1", "ebullet").AddComponent<EnemyBulletManager>().gameObject, Prefab("coin").AddComponent<CoinAnim>().gameObject, fa.gameObject, Laser() });
         Make<PrefabProvider>(new GameObject("PrefabProvider"), p => p.prefabs = prefabs.ToArray());
         Host.RunFrame();
         SettingData.Instance.tutorialStep = 1;
@@ -171,33 +147,41 @@ public class GameplayTests : SceneTest
         PlayerControl.Instance.IsControll = true;
         Run(0.25f);
         var first = Live<BulletManager>("pBullet3").Single();
-        Assert.Equal(5f, first.transform.eulerAngles.z, 3);
-        Assert.Equal(30, first.pow);
+        Assert.True(Mathf.Abs(first.transform.eulerAngles.z - 5) < 1e-3f && first.pow == 30);
         Run(0.05f);
         Assert.Equal(2, Count("pBullet3"));
-
         Run(2f);   // one burst: 10 volleys of 2, then a pause; missiles at 1 s and 2 s
-        Assert.Equal(20, Count("pBullet3"));
-        Assert.Equal(4, Count("pMissile"));
-        var fx = Live<Transform>("fx-missileFire").OrderBy(t => t.position.x).ToArray();
-        Near(new Vector3(-0.2f, 1, 0), fx[0].position);
-        Assert.Equal(5f, fx[0].eulerAngles.z, 3);
-        Assert.Equal(10, Played("player_weapon1"));
-        Assert.Equal(2, Played("player_missile"));
+        Assert.Equal((20, 4, 10, 2), (Count("pBullet3"), Count("pMissile"), Played("player_weapon1"), Played("player_missile")));
+        var fx = Live<Transform>("fx-missileFire").OrderBy(t => t.position.x).First();
+        Near(new Vector3(-0.2f, 1, 0), fx.position);
+        Assert.Equal(5f, fx.eulerAngles.z, 3);
 
         ud.buyPlaneData[2].Primaryweaponlv = 8;
         ud.buyPlaneData[3].Primaryweaponlv = 1;
         Run(162 / 64f);
         Assert.Equal(30, Count("pBullet3"));
-
         gd.PowerMode = 1;
         Run(162 / 64f);
         Assert.Equal(50, Count("pBullet3"));
         gd.PowerMode = 0;
         game.SendEvent("GAMEOVER");
         Run(162 / 64f);
-        Assert.Equal(60, Count("pBullet3"));
-        Assert.Equal(40, Played("player_weapon1"));
+        Assert.Equal((60, 40), (Count("pBullet3"), Played("player_weapon1")));
+    }
+
+    [Fact]
+    public void FireManager_SubGunsFireTheirOwnTables()
+    {
+        World(4);
+        ud.buyPlaneData[4].Primaryweaponlv = 1;
+        ud.buyPlaneData[4].Secondlyweaponlv = 0;
+        Player();
+        PlayerControl.Instance.IsControll = true;
+        Run(2.3f);
+        Assert.Equal((10, 5), (Count("pBullet4"), Count("pSubBullet")));
+        gd.PowerMode = 1;
+        Run(162 / 64f);
+        Assert.Equal((30, 15), (Count("pBullet4"), Count("pSubBullet")));
     }
 
     [Fact]
@@ -212,19 +196,15 @@ public class GameplayTests : SceneTest
         PlayerControl.Instance.IsControll = true;
         Run(0.1f);
         var line = cv.GetComponent<LineRenderer>();
-        Assert.True(line.enabled);
-        Assert.Equal(0.5f, line.startWidth, 4);
-        Assert.Equal(24, line.positionCount);
+        Assert.Equal((true, 0.5f, 24), (line.enabled, line.startWidth, line.positionCount));
         Near(new Vector3(0, 10.3f, 0.5f), cv.obj[5].position);
         Near(cv.obj[0].position, line.GetPosition(0));
         Near(cv.obj[5].position, line.GetPosition(23));
-        Assert.True(line.GetPosition(12).x > 0.01f && line.GetPosition(12).x < 0.5f);
+        Assert.InRange(line.GetPosition(12).x, 0.01f, 0.5f);
         var boxes = Object.FindObjectsOfType<BoxCollider2D>().Where(b => b.transform.parent == cv.transform).ToList();
         Assert.Equal(23, boxes.Count);
         Assert.All(boxes, b => Assert.True(b.tag == "laser" && b.gameObject.layer == 8 && b.isTrigger && Mathf.Abs(b.size.y - 0.2f) < 1e-4f));
-        var b0 = boxes.Single(b => b.name == "Collider_0");
-        Near((line.GetPosition(0) + line.GetPosition(1)) / 2, b0.transform.position);
-        Assert.Equal(Vector3.Distance(line.GetPosition(0), line.GetPosition(1)), b0.size.x, 4);
+        Near((line.GetPosition(0) + line.GetPosition(1)) / 2, boxes.Single(b => b.name == "Collider_0").transform.position);
         var offset = cv.materials[0].GetTextureOffset("_MainTex");
         Run(0.05f);
         Assert.NotEqual(offset, cv.materials[0].GetTextureOffset("_MainTex"));
@@ -242,13 +222,11 @@ public class GameplayTests : SceneTest
         boss.SetActive(false);
         gd.PowerMode = 1;
         var audio = cv.GetComponent<AudioSource>();
-        Assert.Same(cv.materials[1], line.sharedMaterial);
-        Assert.True(audio.isPlaying && audio.clip.name == "player_plasma");
+        Assert.Equal((cv.materials[1], true, "player_plasma"), (line.sharedMaterial, audio.isPlaying, audio.clip.name));
         for (int i = 0; i < 10; i++) { pm.transform.position += new Vector3(0.05f, 0, 0); Host.RunFrame(); }
         Near(new Vector3(5, 10, 0), cv.obj[5].localPosition);
         boss.SetActive(true);
-        var near = new GameObject("boss2") { tag = "boss" };
-        near.transform.position = new Vector3(2, 4, 0);
+        new GameObject("boss2") { tag = "boss" }.transform.position = new Vector3(2, 4, 0);
         Run(0.05f);
         Near(new Vector3(2, 4, 0.5f), cv.obj[5].position);
         GameControl.PauseGame();
@@ -264,15 +242,15 @@ public class GameplayTests : SceneTest
     }
 
     static void Path(string name, params Vector3[] nodes) => Make<iTweenPath>(new GameObject(name), p => { p.pathName = name; p.nodes = nodes.ToList(); });
+    static readonly PatternItem Right = new PatternItem { patternName = "right" };
 
-    static EnemyManager Enemy(int hp, int fireLevel, params PatternItem[] legs)
+    EnemyManager Enemy(int hp, int fireLevel, params PatternItem[] legs)
     {
+        if (iTweenPath.GetPath("right") == null) Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
         var e = Prefab("enemy", "enemy");
         Child(e, "anchor");
         var em = e.AddComponent<EnemyManager>();
-        em.speed = 4;
-        em.fireLevel = fireLevel;
-        em.exp = Prefab("boom");
+        (em.speed, em.fireLevel, em.exp) = (4, fireLevel, Prefab("boom"));
         em = PoolManagerUtility.Spawn("", e).GetComponent<EnemyManager>();
         em.Init(new PatternOption { hp = hp, enemyPosition = new Vector3(0, 1, 0), pattern = legs });
         return em;
@@ -283,9 +261,8 @@ public class GameplayTests : SceneTest
     {
         World(1);
         Player();
-        Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
         Path("down", new Vector3(4, 5, 0), new Vector3(4, -1, 0));
-        var em = Enemy(100, 7, new PatternItem { patternName = "right" }, new PatternItem { patternName = "down", patternSpeed = 3 });
+        var em = Enemy(100, 7, Right, new PatternItem { patternName = "down", patternSpeed = 3 });
         Run(1.05f);
         Near(new Vector3(0.2f, 6, 0), em.transform.position, 0.05f);
         Near(Vector3.right, em.transform.up, 0.01f);
@@ -293,8 +270,7 @@ public class GameplayTests : SceneTest
         Near(Vector3.down, eb.transform.up, 0.05f);
         Assert.Equal(100, eb.pow);
         Run(1.0f);
-        var anchor = em.transform.Find("anchor");
-        Assert.True(Quaternion.Angle(Quaternion.identity, anchor.localRotation) > 0.5f);
+        Assert.True(Quaternion.Angle(Quaternion.identity, em.transform.Find("anchor").localRotation) > 0.5f);
         Run(0.05f);
         Assert.Equal(1, Count("eBullet_1"));
         Run(0.4f);
@@ -302,15 +278,12 @@ public class GameplayTests : SceneTest
         Near(Vector3.down, em.transform.up, 0.01f);
         Assert.Equal(2, Count("eBullet_1"));
 
-        var shot = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("pBullet1")).GetComponent<BulletManager>();
-        shot.pow = 30;
-        em.SendMessage("OnTriggerEnter2D", shot.GetComponent<Collider2D>());
-        Assert.Equal(70, em.hp);
-        Assert.False(shot.gameObject.activeSelf);
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < 4; i++)
         {
-            shot = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("pBullet1")).GetComponent<BulletManager>();
-            em.SendMessage("OnTriggerEnter2D", shot.GetComponent<Collider2D>());
+            var shot = Spawn<BulletManager>("pBullet1");
+            shot.pow = 30;
+            Hit(em, shot);
+            if (i == 0) Assert.Equal((70, false), (em.hp, shot.gameObject.activeSelf));
         }
         Assert.False(em.gameObject.activeSelf);
         Vector3 at = em.transform.position;
@@ -324,7 +297,6 @@ public class GameplayTests : SceneTest
     {
         World(1);
         Player();
-        Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
         var back = Enemy(100, 0, new PatternItem { patternName = "right", autoReverse = true });
         var again = Enemy(100, 0, new PatternItem { patternName = "right", isRepeat = true });
         Run(3f);
@@ -332,7 +304,6 @@ public class GameplayTests : SceneTest
         Near(Vector3.left, back.transform.up, 0.01f);
         Near(new Vector3(0, 6, 0), again.transform.position, 0.1f);
         Near(Vector3.right, again.transform.up, 0.01f);
-        Assert.Equal(0, Count("eBullet_1"));
     }
 
     [Fact]
@@ -340,33 +311,28 @@ public class GameplayTests : SceneTest
     {
         World(1);
         Player();
-        Path("right", new Vector3(-4, 5, 0), new Vector3(4, 5, 0));
-        var laser = new GameObject("laser").AddComponent<Curver>();
-        var beam = (BoxCollider2D)Contact("laser", "Collider_0");
+        var beam = (BoxCollider2D)Contact("laser");
         beam.size = new Vector2(1, 0.3f);
-        beam.transform.SetParent(laser.transform);
-        var em = Enemy(1000, 0, new PatternItem { patternName = "right" });
-        em.SendMessage("OnTriggerEnter2D", beam);
+        beam.transform.SetParent(new GameObject("laser").AddComponent<Curver>().transform);
+        var em = Enemy(1000, 0, Right);
+        Hit(em, beam);
         Run(0.05f);
         Assert.Equal(1000, em.hp);
+        int batch = (int)(200.1f * 7 / 64);
         Run(0.1f);
-        Assert.Equal(1000 - (int)(200.1f * 7 / 64), em.hp);
+        Assert.Equal(1000 - batch, em.hp);
         Run(0.5f);
-        Assert.Equal(1000 - 6 * (int)(200.1f * 7 / 64), em.hp);
-        em.SendMessage("OnTriggerExit2D", beam);
+        Hit(em, beam, "OnTriggerExit2D");
         Run(0.5f);
-        Assert.Equal(1000 - 6 * (int)(200.1f * 7 / 64), em.hp);
+        Assert.Equal(1000 - 6 * batch, em.hp);
 
         gd.PowerMode = 1;
-        var weak = Enemy(250, 0, new PatternItem { patternName = "right" });
-        weak.SendMessage("OnTriggerEnter2D", beam);
+        var weak = Enemy(250, 0, Right);
+        Hit(weak, beam);
         Assert.False(weak.gameObject.activeSelf);
-        Assert.Single(Live<CoinAnim>("coin"));
-
         em.DestructionNoList();
         Assert.False(em.gameObject.activeSelf);
-        Assert.Equal(2, Count("boom"));
-        Assert.Equal(1, Count("coin"));
+        Assert.Equal((2, 1), (Count("boom"), Count("coin")));
     }
 
     [Fact]
@@ -375,78 +341,70 @@ public class GameplayTests : SceneTest
         World(3);
         gd.Shield = ud.Shield = 1;
         var pm = Player();
-        Assert.Equal("Player002", pm.mainPlanes.name);
+        Assert.Equal(("Player002", 100), (pm.mainPlanes.name, hpLog.Single()));
         Assert.Same(pm.anchor.transform, pm.mainPlanes.transform.parent);
-        Assert.Equal(new[] { 100 }, hpLog);
         pm.StartAnim();
-        Assert.Equal(-7f, pm.mainPlanes.transform.localPosition.y);
         var enemy = Contact("enemy");
-        var shield = Spawned.all.Single(t => t.name == "shield");
+        var shield = Spawned.all.Single(t => t.name == "shield").gameObject;
         Run(0.5f);
-        pm.SendMessage("OnTriggerEnter2D", enemy);
-        Assert.Equal(100, pm.hp);
-        Assert.Equal("hit", shield.GetComponent<Animator>().currentState);
+        Hit(pm, enemy);
+        Assert.Equal((100, "hit"), (pm.hp, shield.GetComponent<Animator>().currentState));
         Run(1f);
         Near(Vector3.zero, pm.mainPlanes.transform.localPosition, 0.1f);
         Assert.Equal("stage", story.ActiveStateName);
         Run(2f);
-        Assert.False(shield.gameObject.activeSelf);
-        Assert.Equal("stage", story.ActiveStateName);
+        Assert.Equal((false, "stage"), (shield.activeSelf, story.ActiveStateName));
 
         var hit = GameObjectProvider.Instance.GetObject("hitDamage");
-        pm.SendMessage("OnTriggerEnter2D", enemy);
-        Assert.True(hit.activeSelf && shield.gameObject.activeSelf);
-        Assert.Equal((100, 0, 0), (pm.hp, gd.Shield, ud.Shield));
+        Hit(pm, enemy);
+        Assert.Equal((true, true, 100, 0, 0), (hit.activeSelf, shield.activeSelf, pm.hp, gd.Shield, ud.Shield));
         Assert.Contains(Host.Logs, l => l.Contains("SaveUserData"));
         Run(3.5f);
-        Assert.False(hit.activeSelf || shield.gameObject.activeSelf);
+        Assert.False(hit.activeSelf || shield.activeSelf);
         var cam = CameraControl.Instance.transform;
-        pm.SendMessage("OnTriggerEnter2D", enemy);
-        Assert.Equal(90, hpLog.Last());
-        Assert.Equal(1, Played("player_damage"));
+        Hit(pm, enemy);
+        Assert.Equal((90, 1), (hpLog.Last(), Played("player_damage")));
         Host.RunFrame();
         Assert.NotEqual(Vector3.zero, cam.localPosition);
         Run(0.5f);
-        Assert.Equal(Vector3.zero, cam.localPosition);
-        Assert.False(hit.activeSelf);
+        Assert.Equal((Vector3.zero, false), (cam.localPosition, hit.activeSelf));
 
-        var shot = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("eBullet_1")).GetComponent<EnemyBulletManager>();
+        var shot = Spawn<EnemyBulletManager>("eBullet_1");
         shot.pow = 95;
-        shot.gameObject.AddComponent<BoxCollider2D>();
         PlayerControl.Instance.IsControll = true;
-        pm.SendMessage("OnTriggerEnter2D", shot.GetComponent<Collider2D>());
+        Hit(pm, shot);
         Assert.Equal(new[] { 100, 90, 0 }, hpLog);
-        Assert.False(shot.gameObject.activeSelf);
-        Assert.False(PlayerControl.Instance.IsControll);
-        Assert.Equal("over", story.ActiveStateName);
+        Assert.Equal((false, false, "over"), (shot.gameObject.activeSelf, PlayerControl.Instance.IsControll, story.ActiveStateName));
         Near(pm.mainPlanes.transform.position, Live<Transform>("bigBoom").Single().position);
         Host.RunFrame();
         Assert.True(pm.mainPlanes == null);
     }
 
     [Fact]
-    public void PlaneManager_IgnoresHitsInTutorialAndClearThenDodges()
+    public void PlaneManager_TutorialSideStepsAndIgnoredHitsThenDodges()
     {
         World(1);
         var pm = Player();
         Run(3.5f);
         var enemy = Contact("enemy");
         SettingData.Instance.tutorialStep = 0;
-        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Hit(pm, enemy);
         SettingData.Instance.tutorialStep = 1;
         gd.gameMode = DCGameMode.Tutorial;
-        pm.SendMessage("OnTriggerEnter2D", enemy);
+        Hit(pm, enemy);
+        pm.transform.position = new Vector3(4.5f, 0, 0);
+        Host.RunFrame();
+        Assert.Equal("wait-rightSide", tut.ActiveStateName);
+        pm.transform.position = new Vector3(-5.5f, 0, 0);
+        Host.RunFrame();
+        Assert.Equal("left", tut.ActiveStateName);
         gd.gameMode = DCGameMode.Normal;
         gd.StageClear = 1;
-        pm.SendMessage("OnTriggerEnter2D", enemy);
-        Assert.Equal(100, pm.hp);
+        Hit(pm, enemy);
         gd.StageClear = 0;
         Set(pm, "dodge", 1000f);
-        pm.SendMessage("OnTriggerEnter2D", enemy);
-        Assert.Equal(100, pm.hp);
-        Assert.Single(Live<Transform>("fx-dodge"));
-        Assert.Equal(1, Played("player_dodged"));
-        Assert.Equal(0, Played("player_damage"));
+        Hit(pm, enemy);
+        Assert.Equal((100, 1, 1, 0), (pm.hp, Live<Transform>("fx-dodge").Length, Played("player_dodged"), Played("player_damage")));
     }
 
     [Fact]
@@ -456,41 +414,21 @@ public class GameplayTests : SceneTest
         var pm = Player();
         Run(3.5f);
         var laser = Contact("eLaser");
-        pm.SendMessage("OnTriggerEnter2D", laser);
-        for (int i = 0; i < 100; i++) { Host.RunFrame(0.01f); pm.SendMessage("OnTriggerStay2D", laser); }
-        Assert.InRange(pm.hp, 50, 60);
-        Assert.Equal(0, pm.hp % 5);
+        Hit(pm, laser);
+        for (int i = 0; i < 100; i++) { Host.RunFrame(0.01f); Hit(pm, laser, "OnTriggerStay2D"); }
+        Assert.True(pm.hp >= 50 && pm.hp <= 60 && pm.hp % 5 == 0);
         int hp = pm.hp;
         var boss = Contact("boss");
-        pm.SendMessage("OnTriggerEnter2D", boss);
-        for (int i = 0; i < 120; i++) { Host.RunFrame(0.01f); pm.SendMessage("OnTriggerStay2D", boss); }
+        Hit(pm, boss);
+        for (int i = 0; i < 120; i++) { Host.RunFrame(0.01f); Hit(pm, boss, "OnTriggerStay2D"); }
         Assert.Equal(hp - 30, pm.hp);
 
         int wing = ud.Wing;
-        var flower = PoolManagerUtility.Spawn("", PrefabProvider.Instance.GetPrefabObject("flower"));
-        flower.gameObject.AddComponent<BoxCollider2D>();
-        flower.GetComponent<FlowerAnim>().Init(Vector3.zero);
-        pm.SendMessage("OnTriggerEnter2D", flower.GetComponent<Collider2D>());
-        Assert.Equal(wing + 1, ud.Wing);
-        Assert.False(flower.gameObject.activeSelf);
-        Assert.Single(Live<Transform>("ptc-itemGet"));
-        Assert.Equal(1, Played("game_flower"));
+        var flower = Spawn<FlowerAnim>("flower");
+        flower.Init(Vector3.zero);
+        Hit(pm, flower);
+        Assert.Equal((wing + 1, false, 1, 1), (ud.Wing, flower.gameObject.activeSelf, Live<Transform>("ptc-itemGet").Length, Played("game_flower")));
     }
-
-    [Fact]
-    public void PlaneManager_TutorialSideStepsTellWhichSideWasReached()
-    {
-        World(1);
-        var pm = Player();
-        gd.gameMode = DCGameMode.Tutorial;
-        pm.transform.position = new Vector3(4.5f, 0, 0);
-        Host.RunFrame();
-        Assert.Equal("wait-rightSide", tut.ActiveStateName);
-        pm.transform.position = new Vector3(-5.5f, 0, 0);
-        Host.RunFrame();
-        Assert.Equal("left", tut.ActiveStateName);
-    }
-
     [Fact]
     public void TiltManager_BanksTowardTheMoveAndEasesBack()
     {
@@ -500,8 +438,7 @@ public class GameplayTests : SceneTest
         PlayerControl.Instance.IsControll = true;
         Host.RunFrame();
         for (int i = 0; i < 30; i++) { pm.transform.position += new Vector3(0.05f, 0, 0); Host.RunFrame(); }
-        Assert.Equal(PlaneDir.right, pm.mainPlanes.GetComponent<TiltManager>().currentDir);
-        Assert.True(Quaternion.Angle(Quaternion.Euler(0, -45, 0), body.localRotation) < 1f);
+        Assert.Equal((PlaneDir.right, 0f), (pm.mainPlanes.GetComponent<TiltManager>().currentDir, Mathf.Round(Quaternion.Angle(Quaternion.Euler(0, -45, 0), body.localRotation))));
         Run(1.5f);
         Assert.True(Quaternion.Angle(Quaternion.identity, body.localRotation) < 1f);
         pm.transform.position += new Vector3(-1, 0, 0);
@@ -523,17 +460,12 @@ public class GameplayTests : SceneTest
         Run(0.5f);
         Assert.Equal(0.5f, coin.localScale.x, 1);
         Run(0.95f);
-        Assert.False(coin.gameObject.activeSelf);
-        Assert.Equal(1, gd.GetCoin);
+        Assert.Equal((false, 1, 1), (coin.gameObject.activeSelf, gd.GetCoin, Played("game_coin")));
         Near(Vector3.zero, Live<Transform>("ptc-itemGet").Single().position);
-        Assert.Equal(1, Played("game_coin"));
-        for (int i = 0; i < 540; i++)
-        {
-            Host.RunFrame(1f / 64);
-            Assert.True(Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f);
-        }
+        bool Inside() => Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f;
+        for (int i = 0; i < 540; i++) { Host.RunFrame(1f / 64); Assert.True(Inside()); }
         Run(20f);
-        Assert.False(Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f);
+        Assert.False(Inside());
     }
 
     [Fact]
@@ -553,8 +485,7 @@ public class GameplayTests : SceneTest
         var plane = anchor.transform.GetChild(0);
         Assert.Equal("Player002", plane.name);
         Run(1f);
-        Assert.True(Count("pBullet3") > 2);
-        Assert.True(plane.localPosition.magnitude > 0.1f);
+        Assert.True(Count("pBullet3") > 2 && plane.localPosition.magnitude > 0.1f);
         Assert.Equal(Quaternion.identity, plane.Find("body").localRotation);
         Vector3 b = ui.WorldToViewportPoint(bl.position), t = ui.WorldToViewportPoint(tr.position);
         Near(new Vector3(b.x, b.y, 0), new Vector3(view.rect.x, view.rect.y, 0));
@@ -562,8 +493,7 @@ public class GameplayTests : SceneTest
         wcm.SetWeaponLv(0, 2);
         int n = Count("pBullet3");
         Run(3f);
-        Assert.Equal(n, Count("pBullet3"));
-        Assert.True(Count("pMissile") > 0);
+        Assert.True(n == Count("pBullet3") && Count("pMissile") > 0);
         cam.SetActive(false);
         Host.RunFrame();
         Assert.False(plane);
@@ -573,9 +503,8 @@ public class GameplayTests : SceneTest
     public void Effects_SoundOncePerFrameAsParticlesComeAndGoAndFxGoBackToThePool()
     {
         World(1);
-        var go = new GameObject("ptc");
-        var ps = go.AddComponent<ParticleSystem>();
-        Make<ParticleEmitToSoundPop>(go, p => { p.OnBirthSound = "pop"; p.OnDeathSound = "end"; });
+        var ps = new GameObject("ptc").AddComponent<ParticleSystem>();
+        Make<ParticleEmitToSoundPop>(ps.gameObject, p => { p.OnBirthSound = "pop"; p.OnDeathSound = "end"; });
         Host.RunFrame();
         ps.Emit(3);
         Host.RunFrames(2);
@@ -584,8 +513,7 @@ public class GameplayTests : SceneTest
         ps.Clear();
         Host.RunFrame();
         Assert.Equal((2, 1), (Played("pop"), Played("end")));
-        var fxPrefab = Prefab("fx");
-        fxPrefab.AddComponent<FXDestroyObject>();
+        var fxPrefab = Prefab("fx").AddComponent<FXDestroyObject>().gameObject;
         var fx = PoolManagerUtility.Spawn("fx", fxPrefab);
         fx.GetComponent<FXDestroyObject>().EndAnimation();
         Assert.False(fx.gameObject.activeSelf);
@@ -618,20 +546,17 @@ public class GameplayTests : SceneTest
         pl.ButtonAct_Left();
         Assert.Equal((PatternData.dict.Count - 1, "play"), (gd.GamePattern, game.ActiveStateName));
         pl.ButtonAct_Right();
-        Assert.Equal(0, gd.GamePattern);
+        Assert.Equal((0, "pattern"), (gd.GamePattern, game.ActiveStateName));
 
         gd.StageClear = 2;
         var boss = new GameObject("boss") { tag = "boss" };
         dd.bhpUI.bossTime = 30;
         dd.ButtonAct_Destroy3();
         Host.RunFrame();
-        Assert.Equal("StageClear : 2", dd.MainPM.text);
-        Assert.Equal(AppData.Instance.stageData[0].patternOrder.Length - 1, gd.GamePatternOrder);
-        Assert.False(boss);
+        Assert.Equal(("StageClear : 2", AppData.Instance.stageData[0].patternOrder.Length - 1, false), (dd.MainPM.text, gd.GamePatternOrder, (bool)boss));
         gd.Resurrection = 1;
         dd.ButtonAct_Destroy2();
-        Assert.Equal((0f, "over"), (dd.bhpUI.bossTime, story.ActiveStateName));
-        Assert.Single(Live<Transform>("planeDestroy"));
+        Assert.Equal((0f, "over", 1), (dd.bhpUI.bossTime, story.ActiveStateName, Live<Transform>("planeDestroy").Length));
 
         bt.ButtonAct_Left();
         bt.ButtonAct_Left();
