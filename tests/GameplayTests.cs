@@ -7,11 +7,11 @@ using Object = UnityEngine.Object;
 
 public class GameplayTests : SceneTest
 {
-    class Spawned : MonoBehaviour { public static readonly List<Transform> all = new List<Transform>(); void OnEnable() { all.Add(transform); } }
+    class Spawned : MonoBehaviour { public static readonly List<Transform> all = new(); void OnEnable() { all.Add(transform); } }
 
     const string Sounds = "player_weapon1 player_missile player_laser player_plasma game_coin game_flower player_dodged player_damage pop end";
     PlayMakerFSM game, story, tut;
-    readonly List<int> hpLog = new List<int>();
+    readonly List<int> hpLog = new();
     static UserData ud => DataClass.Instance.userData;
     static GameData gd => DataClass.Instance.gameData;
 
