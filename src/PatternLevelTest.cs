@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Debug control that cycles GamePattern through 0 to maxPattern inclusive, wrapping at both ends.
-/// It sends PATTERNCHANGE on every change. A dict Count of 5 gives five values, 0 to 4.
+/// It sends PATTERNCHANGE on every change. A dict Count of 5 gives six values, 0 to 5.
 /// </summary>
 public class PatternLevelTest : MonoBehaviour {
 
@@ -18,7 +18,7 @@ public class PatternLevelTest : MonoBehaviour {
         // Runs before maxPattern is read from the dict, so this first event carries pattern 0.
         Display();
 
-        maxPattern = PatternData.dict.Count - 1;
+        maxPattern = PatternData.dict.Count;
     }
 	
 	// Update is called once per frame

@@ -544,7 +544,7 @@ public class GameplayTests : SceneTest
 
         Assert.Equal("pattern", game.ActiveStateName);
         pl.ButtonAct_Left();
-        Assert.Equal((PatternData.dict.Count - 1, "play"), (gd.GamePattern, game.ActiveStateName));
+        Assert.Equal((PatternData.dict.Count, "play"), (gd.GamePattern, game.ActiveStateName));
         pl.ButtonAct_Right();
         Assert.Equal((0, "pattern"), (gd.GamePattern, game.ActiveStateName));
 
