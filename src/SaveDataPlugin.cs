@@ -40,6 +40,7 @@ public static class SaveDataPlugin
     GameObject go = GameObject.Find( objectName );
     if ( !File.Exists( FilePath ) )
     {
+      Debug.Log( "SaveDataPlugin : no save yet, writing the starter save" );
       go.SendMessage( "SaveFakeData" );
     }
     go.SendMessage( "LoadConf", File.ReadAllText( FilePath ) );
