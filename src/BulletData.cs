@@ -17,25 +17,27 @@ public class BulletData : ScriptableObject
 
   public static Dictionary<string, BulletData> dict
   {
-    get
+    get { return _dict ?? ( _dict = Load<BulletData>( "BulletData" ) ); }
+  }
+
+  /// <summary>
+  /// The weapon entries of a table in Resources, by key.
+  /// </summary>
+  protected static Dictionary<string, T> Load<T>( string table ) where T : BulletData
+  {
+    Dictionary<string, T> result = new Dictionary<string, T>();
+    XmlDocument xmlDoc = new XmlDocument();
+    xmlDoc.LoadXml( Resources.Load<TextAsset>( table ).text );
+    foreach ( XmlElement e in xmlDoc.DocumentElement.GetElementsByTagName( "weapon" ) )
     {
-      if ( _dict == null )
-      {
-        _dict = new Dictionary<string, BulletData>();
-        XmlDocument xmlDoc = new XmlDocument();
-        xmlDoc.LoadXml( Resources.Load<TextAsset>( "BulletData" ).text );
-        foreach ( XmlElement e in xmlDoc.DocumentElement.GetElementsByTagName( "weapon" ) )
-        {
-          BulletData bd = ScriptableObject.CreateInstance<BulletData>();
-          bd.name = e.GetAttribute( "key" );
-          bd.interval = BulletOption.F( e, "interval" );
-          bd.stopInterval = BulletOption.F( e, "stopInterval" );
-          bd.fireInterval = BulletOption.F( e, "fireInterval" );
-          bd.bulletLevel = BulletLevel.ReadLevels( e );
-          _dict[ bd.name ] = bd;
-        }
-      }
-      return _dict;
+      T bd = ScriptableObject.CreateInstance<T>();
+      bd.name = e.GetAttribute( "key" );
+      bd.interval = BulletOption.F( e, "interval" );
+      bd.stopInterval = BulletOption.F( e, "stopInterval" );
+      bd.fireInterval = BulletOption.F( e, "fireInterval" );
+      bd.bulletLevel = BulletLevel.ReadLevels( e );
+      result[ bd.name ] = bd;
     }
+    return result;
   }
 }

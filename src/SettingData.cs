@@ -51,13 +51,6 @@ public class SettingData : MonoBehaviour
     lastResurrectionVideoAd = PlayerPrefs.GetString( "lastResurrectionVideoAd", string.Empty );
     lastShopInterstitalAd = PlayerPrefs.GetString( "lastShopInterstitalAd", string.Empty );
     attendanceDay = PlayerPrefs.GetInt( "attendanceDay", 0 );
-
-    enter = PlayerPrefs.GetString( "enter", string.Empty );
-    if ( string.IsNullOrEmpty( enter ) )
-    {
-      enter = Guid.NewGuid().ToString( "N" );
-      PlayerPrefs.SetString( "enter", enter );
-    }
   }
 
   void OnDestroy()
