@@ -1,33 +1,17 @@
 using UnityEngine;
-using System.Collections.Generic;
 
-// Keeps the live enemies of a run; bosses are the objects tagged "boss".
+// The run's enemies: bosses are the objects tagged "boss".
 public class EnemyControl : MonoBehaviour
 {
   public static EnemyControl Instance;
-
-  readonly List<Transform> enemies = new List<Transform>();
 
   void Awake()
   {
     Instance = this;
   }
 
-  public void AddEnemy( Transform t )
-  {
-    if( !enemies.Contains( t ) )
-      enemies.Add( t );
-  }
-
-  public void AddBoss( Transform t )
-  {
-    t.gameObject.tag = "boss";
-    AddEnemy( t );
-  }
-
   public void RemoveEnemy( Transform t )
   {
-    enemies.Remove( t );
     PoolManagerUtility.Despawn( string.Empty, t );
   }
 
@@ -52,9 +36,6 @@ public class EnemyControl : MonoBehaviour
   public void BossDestruction()
   {
     foreach( GameObject boss in GameObject.FindGameObjectsWithTag( "boss" ) )
-    {
-      enemies.Remove( boss.transform );
       Destroy( boss );
-    }
   }
 }
