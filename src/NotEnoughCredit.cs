@@ -7,7 +7,7 @@ public static class NotEnoughCredit
   public static void PopNotEnoughDig( int cost, Action<int> callback )
   {
     Dialogue dlg = PrefabProvider.Instance.InstancePrefab( "dlg", null, "UIAnchorOver" ).GetComponent<Dialogue>();
-    dlg.Init( string.Empty, null, "Not enough credit: " + cost + " needed",
+    dlg.Init( string.Empty, null, string.Format( Localization.Get( "notEnoughCredit" ), cost ),
               Localization.Get( "ok" ),
               () => { if( callback != null ) callback( 0 ); },
               () => { if( callback != null ) callback( 1 ); },
