@@ -225,6 +225,8 @@ public class GameplayTests : SceneTest
         Assert.Equal((cv.materials[1], true, "player_plasma"), (line.sharedMaterial, audio.isPlaying, audio.clip.name));
         for (int i = 0; i < 10; i++) { pm.transform.position += new Vector3(0.05f, 0, 0); Host.RunFrame(); }
         Near(new Vector3(5, 10, 0), cv.obj[5].localPosition);
+        for (int i = 0; i < 10; i++) { pm.transform.position -= new Vector3(0.05f, 0, 0); Host.RunFrame(); }
+        Near(new Vector3(-5, 10, 0), cv.obj[5].localPosition);
         boss.SetActive(true);
         new GameObject("boss2") { tag = "boss" }.transform.position = new Vector3(2, 4, 0);
         Run(0.05f);
