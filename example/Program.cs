@@ -15,11 +15,9 @@ static class Program
     new GameObject( "SettingData" ).AddComponent<SettingData>();
     new GameObject( "AppData" ).AddComponent<AppData>();
 
-    // The main FSM: the title waits for PLAY, as the scene's graph does.
+    // The main FSM, waiting on its title state.
     GameObject game = new GameObject( "GameControl" );
-    PlayMakerFSM fsm = game.AddComponent<PlayMakerFSM>();
-    fsm.Fsm.AddState( "title" ).AddTransition( "PLAY", "main" );
-    fsm.Fsm.AddState( "main" ).AddTransition( "GAMEOVER", "title" );
+    game.AddComponent<PlayMakerFSM>().Fsm.AddState( "title" );
     game.AddComponent<GoogleAnalyticsV4>();
     game.AddComponent<GameControl>();
 
@@ -35,6 +33,5 @@ static class Program
 
     UserData ud = DataClass.Instance.userData;
     Console.WriteLine( "Save loaded: ship " + ud.Lastship + ", stage " + ud.Laststage + ", wing " + ud.Wing );
-    Console.WriteLine( "Main FSM state: " + fsm.ActiveStateName );
   }
 }

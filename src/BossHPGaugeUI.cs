@@ -1,15 +1,9 @@
 using UnityEngine;
 
-// The boss fight's timer, counting down.
+// The boss fight's gauge with its timer.
 public class BossHPGaugeUI : MonoBehaviour
 {
   public float bossTime;
-
-  void Update()
-  {
-    if( bossTime > 0 )
-      bossTime = Mathf.Max( 0, bossTime - Time.deltaTime );
-  }
 
   public void BossTimeZero()
   {

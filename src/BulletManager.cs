@@ -6,9 +6,10 @@ public class BulletManager : MonoBehaviour
   public int pow;
   public float speed;
   public GameObject hitFxPrefab;
-  public string hitFxName;
-  // Beyond this distance from the origin the bullet is off screen.
+  // Beyond this distance from where it was put the bullet is off screen.
   public float range = 20f;
+
+  protected Vector3 start;
 
   public void Init( BulletOption op )
   {
@@ -17,23 +18,20 @@ public class BulletManager : MonoBehaviour
     transform.Rotate( Vector3.forward, op.angle );
     speed = op.speed;
     pow = (int)op.pow;
+    start = transform.position;
   }
 
   void Update()
   {
     transform.Translate( 0, speed * Time.deltaTime, 0 );
-    Vector3 p = transform.position;
-    if( Mathf.Abs( p.x ) > range || Mathf.Abs( p.y ) > range )
+    if( Vector3.Distance( transform.position, start ) > range )
       PoolManagerUtility.Despawn( string.Empty, transform );
   }
 
   public void Destruction( Vector3 at )
   {
-    GameObject fx = hitFxPrefab;
-    if( fx == null && !string.IsNullOrEmpty( hitFxName ) )
-      fx = PrefabProvider.Instance.GetPrefabObject( hitFxName );
-    if( fx != null )
-      PoolManagerUtility.Spawn( "fx", fx, at, Quaternion.identity );
+    if( hitFxPrefab != null )
+      PoolManagerUtility.Spawn( "fx", hitFxPrefab, at, Quaternion.identity );
     PoolManagerUtility.Despawn( string.Empty, transform );
   }
 }

@@ -41,13 +41,4 @@ public class CameraControl : MonoBehaviour
     transform.localPosition = origin;
     shaking = false;
   }
-
-  void OnDisable()
-  {
-    if( shaking )
-    {
-      transform.localPosition = origin;
-      shaking = false;
-    }
-  }
 }

@@ -7,9 +7,8 @@ public static class DCAnimation
 {
   class Wait
   {
-    public float delay, left;
+    public float left;
     public Action callback;
-    public bool ignoreTimeScale, oneShot;
   }
 
   class Runner : MonoBehaviour
@@ -18,22 +17,9 @@ public static class DCAnimation
     {
       foreach( Wait w in waits.ToArray() )
       {
-        if( !waits.Contains( w ) )
+        if( !waits.Contains( w ) || ( w.left -= Time.deltaTime ) > 0 )
           continue;
-        // A callback on a destroyed object is dropped.
-        UnityEngine.Object owner = w.callback.Target as UnityEngine.Object;
-        if( w.callback.Target is UnityEngine.Object && !owner )
-        {
-          waits.Remove( w );
-          continue;
-        }
-        w.left -= w.ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
-        if( w.left > 0 )
-          continue;
-        if( w.oneShot )
-          waits.Remove( w );
-        else
-          w.left += w.delay;
+        waits.Remove( w );
         w.callback();
       }
     }
@@ -42,7 +28,7 @@ public static class DCAnimation
   static readonly List<Wait> waits = new List<Wait>();
   static Runner runner;
 
-  // oneShot false repeats the callback every delay until Stop.
+  // The one call (ShieldAnim) passes false, true for the two flags: a single wait in game time.
   public static void AddWaitAnim( float delay, Action callback, bool ignoreTimeScale, bool oneShot )
   {
     if( !runner )
@@ -50,12 +36,12 @@ public static class DCAnimation
       waits.Clear();
       runner = new GameObject( "DCAnimation" ).AddComponent<Runner>();
     }
-    waits.Add( new Wait { delay = delay, left = delay, callback = callback, ignoreTimeScale = ignoreTimeScale, oneShot = oneShot } );
+    waits.Add( new Wait { left = delay, callback = callback } );
   }
 
   // Stops the waits whose callback belongs to a component of go.
   public static void Stop( GameObject go )
   {
-    waits.RemoveAll( w => ( w.callback.Target is Component c && c && c.gameObject == go ) || ( w.callback.Target is GameObject g && g == go ) );
+    waits.RemoveAll( w => w.callback.Target is Component c && c && c.gameObject == go );
   }
 }

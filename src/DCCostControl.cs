@@ -5,15 +5,9 @@ using UnityEngine.UI;
 public class DCCostControl : MonoBehaviour
 {
   public Text costText;
-  int cost;
 
   public int Cost
   {
-    get { return cost; }
-    set
-    {
-      cost = value;
-      costText.text = value.ToString();
-    }
+    set { costText.text = value.ToString(); }
   }
 }

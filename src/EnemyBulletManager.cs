@@ -8,5 +8,6 @@ public class EnemyBulletManager : BulletManager
   {
     speed = fire.speed;
     pow = fire.pow;
+    start = transform.position;
   }
 }

@@ -21,8 +21,6 @@ public class EnemyControl : MonoBehaviour
     float best = float.MaxValue;
     foreach( GameObject boss in GameObject.FindGameObjectsWithTag( "boss" ) )
     {
-      if( !boss.activeInHierarchy )
-        continue;
       float d = Vector3.Distance( from, boss.transform.position );
       if( d < best )
       {

@@ -9,7 +9,6 @@ public class HitDamage : MonoBehaviour
   public void Init()
   {
     left = showTime;
-    gameObject.SetActive( true );
   }
 
   void Update()

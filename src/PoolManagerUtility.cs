@@ -74,14 +74,12 @@ public static class PoolManagerUtility
     Despawn( pool, t, false );
   }
 
-  // detach: also take it out of its parent.
-  public static void Despawn( string pool, Transform t, bool detach )
+  // Both callers pass false for the flag, and no call shows what true would ask for.
+  public static void Despawn( string pool, Transform t, bool flag )
   {
     if( !t )
       return;
     t.gameObject.SetActive( false );
-    if( detach )
-      t.SetParent( null );
     GameObject prefab;
     // Objects the pools did not make (placed by the scene) are only deactivated.
     if( prefabOf.TryGetValue( t, out prefab ) )

@@ -17,7 +17,7 @@ public class SettingData : MonoBehaviour
   public string lastResurrectionVideoAd;
   public string lastShopInterstitalAd;
 
-  // The key that SetSequreString is given.
+  // SetSequreString's third argument; no cipher uses it.
   public string enter;
 
   public int attendanceDay;

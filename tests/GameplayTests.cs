@@ -114,7 +114,8 @@ public class GameplayTests : SceneTest
         Make<AudioProvider>(new GameObject("AudioProvider"), a => a.clips = Sounds.Split(' ').Select(n => new AudioClip { name = n, length = 99 }).ToArray());
 
         var prefabs = Enumerable.Range(0, 6).Select(Plane).ToList();
-        foreach (var n in "pBullet1 pBullet2 pBullet3 pBullet4 pBullet5 pSubBullet pMissile".Split(' ')) prefabs.Add(Prefab(n, "bullet").AddComponent<BulletManager>().gameObject);
+        var pHit = Prefab("pHit");
+        foreach (var n in "pBullet1 pBullet2 pBullet3 pBullet4 pBullet5 pSubBullet pMissile".Split(' ')) prefabs.Add(Make<BulletManager>(Prefab(n, "bullet"), b => b.hitFxPrefab = pHit).gameObject);
         foreach (var n in "fx-missileFire ptc-itemGet fx-dodge planeDestroy".Split(' ')) prefabs.Add(Prefab(n));
         var fa = Prefab("flower", "flower").AddComponent<FlowerAnim>();
         (fa.bound, fa.speed) = (new FlowerAnim.BoundXY { minX = -3, maxX = 3, minY = -4, maxY = 4 }, 2);
@@ -285,7 +286,7 @@ public class GameplayTests : SceneTest
             var shot = Spawn<BulletManager>("pBullet1");
             shot.pow = 30;
             Hit(em, shot);
-            if (i == 0) Assert.Equal((70, false), (em.hp, shot.gameObject.activeSelf));
+            if (i == 0) Assert.Equal((70, false, 1), (em.hp, shot.gameObject.activeSelf, Live<Transform>("pHit").Length));
         }
         Assert.False(em.gameObject.activeSelf);
         Vector3 at = em.transform.position;

@@ -266,12 +266,12 @@ public class MenuTests : SceneTest
     public void ShopGift_WaitsHalfAnHourThenGivesThreeWingsAndTheGiftAd()
     {
         Game(ads: true);
-        Go("PurchaseHandler").AddComponent<PurchaseHandler>();
+        Make<PurchaseHandler>(Go("PurchaseHandler"), p => p.price = new[] { "$1", "$2", "$3", "$4" });
         AdmobHandler.Instance.ShowBanner();
         AppData.Instance.banner = true;
 
         var s = ShopScreen(15);
-        Assert.Equal(PurchaseHandler.Instance.price, s.inAppPriceText.Select(t => t.text));
+        Assert.Equal(new[] { "$1", "$2", "$3", "$4" }, s.inAppPriceText.Select(t => t.text));
         Assert.False(s.noAdsButton.activeSelf);
         Assert.InRange(s.shopInterstitalTimeGauge.fillAmount, 0.49f, 0.51f);
         Host.RunFrame();
@@ -314,7 +314,7 @@ public class MenuTests : SceneTest
     {
         MobileAds.AdsAvailable = false;
         Game(ads: true);
-        Go("PurchaseHandler").AddComponent<PurchaseHandler>();
+        Make<PurchaseHandler>(Go("PurchaseHandler"), p => p.price = new[] { "$1", "$2", "$3", "$4" });
         var s = ShopScreen(40);
         Assert.True(s.noAdsButton.activeSelf);
         s.ButtonAct_GetInterstitalAd();
