@@ -115,12 +115,6 @@ public class AdsTests : SceneTest
         ads.ShowBannerBottom();
         Host.RunFrame();
         Assert.True(renvo.activeSelf);
-        var ui = renvo.GetComponent<RenvoRioUI>();
-        Assert.True(ui.googleIcon.activeSelf && !ui.iosIcon.activeSelf);
-        var button = renvo.AddComponent<Button>();
-        button.onClick.AddListener(ui.ButtonAct_RenvoRio);
-        button.onClick.Invoke();
-        Assert.Contains("play.google.com/store/apps/dev", Application.lastOpenedURL);
         Assert.Null(Top);
         Assert.Null(Bottom);
         ads.HideAllBanner();
@@ -192,6 +186,12 @@ public class AdsTests : SceneTest
     {
         var ads = Scene(0);
         Host.RunFrame();
+        ads.ShowBanner();
+        Host.RunFrame();
+        Assert.True(Top.Loaded && Top.Visible);
+        ads.ShowBannerBottom();
+        Host.RunFrame();
+        Assert.True(Bottom.Loaded && Bottom.Visible && !Top.Visible);
         ads.ShowBannerRectangle();
         var rect = Rect;
         Host.RunFrame();

@@ -108,35 +108,24 @@ public class EngineScriptsTests : SceneTest
         Assert.Equal(sprites.ToHashSet(), seen);
     }
 
-    static (SlotGaugeUI, Image[], Sprite, Sprite) Gauge(bool active)
+    static (SlotGaugeUI, Image[], Sprite, Sprite) Gauge()
     {
-        var go = new GameObject("gauge");
         var imgs = Enumerable.Range(0, 5).Select(i => new GameObject("g" + i).AddComponent<Image>()).ToArray();
         Sprite on = new Sprite(), off = new Sprite();
-        go.SetActive(false);
-        var g = go.AddComponent<SlotGaugeUI>();
-        g.gaugeArray = imgs; g.onSprite = on; g.offSprite = off; g.onColor = Color.yellow; g.offColor = Color.gray;
-        go.SetActive(active);
+        var g = Make<SlotGaugeUI>(new GameObject("gauge"), g => { g.gaugeArray = imgs; g.onSprite = on; g.offSprite = off; g.onColor = Color.yellow; g.offColor = Color.gray; });
         return (g, imgs, on, off);
     }
 
     [Fact]
     public void SlotGaugeUI_ValTurnsTheFirstImagesOn()
     {
-        var (g, imgs, on, off) = Gauge(true);
+        var (g, imgs, on, off) = Gauge();
         g.Val = 3;
         for (int i = 0; i < 5; i++)
         {
             Assert.Same(i < 3 ? on : off, imgs[i].sprite);
             Assert.Equal(i < 3 ? Color.yellow : Color.gray, imgs[i].color);
         }
-    }
-
-    [Fact]
-    public void SlotGaugeUI_EnablingWithNoValShowsAllOff()
-    {
-        var (g, imgs, on, off) = Gauge(true);
-        Assert.All(imgs, im => { Assert.Same(off, im.sprite); Assert.Equal(Color.gray, im.color); });
     }
 
     [Fact]

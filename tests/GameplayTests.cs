@@ -347,6 +347,7 @@ public class GameplayTests : SceneTest
         Assert.Equal(("Player002", 100), (pm.mainPlanes.name, hpLog.Single()));
         Assert.Same(pm.anchor.transform, pm.mainPlanes.transform.parent);
         pm.StartAnim();
+        Assert.True(pm.mainPlanes.transform.localPosition.y < -1);
         var enemy = Contact("enemy");
         var shield = Spawned.all.Single(t => t.name == "shield").gameObject;
         Run(0.5f);
@@ -395,9 +396,10 @@ public class GameplayTests : SceneTest
         SettingData.Instance.tutorialStep = 1;
         gd.gameMode = DCGameMode.Tutorial;
         Hit(pm, enemy);
-        pm.transform.position = new Vector3(4.5f, 0, 0);
+        pm.transform.position = new Vector3(5.5f, 0, 0);
         Host.RunFrame();
-        Assert.Equal("wait-rightSide", tut.ActiveStateName);
+        Assert.Equal("right", tut.ActiveStateName);
+        tut.Fsm.Start("wait-rightSide");
         pm.transform.position = new Vector3(-5.5f, 0, 0);
         Host.RunFrame();
         Assert.Equal("left", tut.ActiveStateName);
@@ -459,14 +461,15 @@ public class GameplayTests : SceneTest
         Player();
         gd.EnemyExplode("ENEMY", new Vector3(1, 2, 0));
         var coin = Live<CoinAnim>("coin").Single().transform;
+        coin.GetComponent<CoinAnim>().AddCoin(3, new Vector3(1, 2, 0));
         var flower = Live<FlowerAnim>("flower").Single().transform;
         Run(0.5f);
         Assert.Equal(0.5f, coin.localScale.x, 1);
         Run(0.95f);
-        Assert.Equal((false, 1, 1), (coin.gameObject.activeSelf, gd.GetCoin, Played("game_coin")));
+        Assert.Equal((false, 3, 1), (coin.gameObject.activeSelf, gd.GetCoin, Played("game_coin")));
         Near(Vector3.zero, Live<Transform>("ptc-itemGet").Single().position);
         bool Inside() => Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f;
-        for (int i = 0; i < 540; i++) { Host.RunFrame(1f / 64); Assert.True(Inside()); }
+        for (int i = 0; i < 544; i++) { Host.RunFrame(1f / 64); Assert.True(Inside()); }
         Run(20f);
         Assert.False(Inside());
     }

@@ -219,7 +219,7 @@ public class MenuTests : SceneTest
         Assert.Equal(new[] { false, true, true, true, true, true }, Active(s.lockMark));
 
         s.ButtonAct_Tab(5);
-        Assert.Equal(5, ud.Lastship);
+        Assert.Equal((5, 0.3f), (ud.Lastship, s.btnAnimator[4].crossFadeDuration));
         Assert.Equal(new[] { "off", "off", "off", "off", "on", "off" }, States(s));
         Assert.Equal(new float[] { 10, 110, 210, 310, 490, 670 }, Xs(s));
         Assert.Same(s.btnAnimator[4].transform, s.selectMark.parent);
@@ -490,11 +490,14 @@ public class MenuTests : SceneTest
         Assert.Empty(Object.FindObjectsOfType<AudioSource>());
 
         Time.timeScale = 0;
+        Host.RunSeconds(1f);
         var game = Go("game").AddComponent<ImgMsgTextDelayed>();
         game.Init(1f, null, "game", "");
         var real = Go("real").AddComponent<ImgMsgTextDelayed>();
         real.Init(1f, null, "real", "", true);
-        Host.RunSeconds(1.2f);
+        Host.RunSeconds(0.9f);
+        Assert.False(real == null);
+        Host.RunSeconds(0.3f);
         Assert.Equal("real", Object.FindObjectOfType<ImgMsgText>().msgText.text);
         Assert.True(real == null);
         Assert.False(game == null);

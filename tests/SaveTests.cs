@@ -132,7 +132,7 @@ public class SaveTests : SceneTest
         cloud.SetString("greeting", "hi there");
         cloud.GetString("greeting");
         Host.RunFrame();
-        Assert.Contains("Set UnityLog : hi there", Host.Logs);
+        Assert.Equal("Set UnityLog : hi there", Host.Logs.Last());
     }
 
     [Fact]
@@ -245,8 +245,10 @@ public class SaveTests : SceneTest
 
         fsm.SendEvent("BOSS");
         Assert.Same(clips[first], Playing());
+        setting.musicVolume = 0;
         fsm.SendEvent("END");
         Assert.Same(boss[first], Playing());
+        Assert.Equal(0f, MusicManager.volume);
         Assert.Equal(0.25f, MusicManager.masterVolume);
         fsm.SendEvent("GO");
         Assert.Same(clips[(first + 1) % 3], Playing());

@@ -204,11 +204,11 @@ namespace UnityEngine
         public string currentState;
         public readonly List<string> playedStates = new List<string>();
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public float speed = 1f;
+        public float speed = 1f, crossFadeDuration;  // the last cross-fade's duration (0 after a plain Play)
         public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
         public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
-        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; playedStates.Add(stateName); }
-        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); }
+        public void Play(string stateName, int layer, float normalizedTime) { currentState = stateName; playedStates.Add(stateName); crossFadeDuration = 0; }
+        public void CrossFade(string stateName, float transitionDuration) { Play(stateName); crossFadeDuration = transitionDuration; }
         public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName); }
         public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName); }
         public void SetTrigger(string n) { parameters[n] = true; }
