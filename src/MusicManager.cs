@@ -19,6 +19,7 @@ public static class MusicManager
     {
       GameObject go = new GameObject( "MusicManager" );
       source = go.AddComponent<AudioSource>();
+      source.loop = true;
       fader = go.AddComponent<Fader>();
       current = null;
     }

@@ -196,6 +196,8 @@ public class GameplayTests : SceneTest
         Assert.False(cv.gameObject.activeSelf);
         PlayerControl.Instance.IsControll = true;
         Run(0.1f);
+        var audio = cv.GetComponent<AudioSource>();
+        Assert.Equal((true, "player_laser"), (audio.isPlaying, audio.clip.name));
         var line = cv.GetComponent<LineRenderer>();
         Assert.Equal((true, 0.5f, 24), (line.enabled, line.startWidth, line.positionCount));
         Near(new Vector3(0, 10.3f, 0.5f), cv.obj[5].position);
@@ -222,7 +224,6 @@ public class GameplayTests : SceneTest
 
         boss.SetActive(false);
         gd.PowerMode = 1;
-        var audio = cv.GetComponent<AudioSource>();
         Assert.Equal((cv.materials[1], true, "player_plasma"), (line.sharedMaterial, audio.isPlaying, audio.clip.name));
         for (int i = 0; i < 10; i++) { pm.transform.position += new Vector3(0.05f, 0, 0); Host.RunFrame(); }
         Near(new Vector3(5, 10, 0), cv.obj[5].localPosition);

@@ -16,7 +16,7 @@ public class MenuTests : SceneTest
     PlayMakerFSM fsm;
     GoogleAnalyticsV4 ga;
     static UserData ud => DataClass.Instance.userData;
-    static Text T() => new GameObject("text").AddComponent<Text>();
+    static Text T() => new GameObject("text", typeof(RectTransform)).AddComponent<Text>();
     static GameObject Go(string name) => new GameObject(name);
 
     // The persistent objects of the first scene (example/Program.cs), on a fresh starter save.
@@ -431,6 +431,21 @@ public class MenuTests : SceneTest
     }
 
     [Fact]
+    public void ProtectItems_SkippedVideosGiveNoItemAndNoCooldown()
+    {
+        Advertisement.SkipVideos = MobileAds.SkipVideos = true;
+        Game(ads: true);
+        var p = ProtectScreen();
+        p.ButtonAct_AdsShield();
+        p.ButtonAct_AdsResurrection();
+        Host.RunSeconds(1.1f);
+        Assert.Equal((1, 1), (Advertisement.ShowCount, RewardBasedVideoAd.Instance.ShowCount));
+        Assert.Equal((0, 0), (ud.Shield, ud.Resurrection));
+        Assert.Null(ItemDialog());
+        Assert.True(p.adShieldButton.interactable && p.adResurrectionButton.interactable);
+    }
+
+    [Fact]
     public void Pause_StopsTheGameAndResumesIt()
     {
         Game();
@@ -463,11 +478,12 @@ public class MenuTests : SceneTest
         var clip = new AudioClip { name = "pop" };
         Make<AudioProvider>(Go("AudioProvider"), a => a.clips = new[] { clip });
         var toaster = Toaster();
-        var spr = new Sprite { name = "icon" };
+        var spr = new Sprite { name = "icon", rect = new Rect(0, 0, 64, 32) };
         toaster.SetImageMessage(spr, "hello", "pop");
         var msg = Object.FindObjectOfType<ImgMsgText>();
         Assert.Same(toaster.transform, msg.transform.parent);
         Assert.Same(spr, msg.img.sprite);
+        Assert.Equal(new Vector2(64, 32), msg.img.rectTransform.sizeDelta);
         Assert.Equal("hello", msg.msgText.text);
         Assert.Single(Object.FindObjectsOfType<AudioSource>(), a => a.clip == clip);
 

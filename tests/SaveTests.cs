@@ -227,7 +227,8 @@ public class SaveTests : SceneTest
             ("battle", new FsmStateAction[] { new PMBattleMusicPlay { musicSource = clips, volume = 0.5f } }, new[] { "END", "menu" }),
             ("boss", new FsmStateAction[] { new PMBattleMusicPlay { musicSource = boss, volume = 0.25f, actionInStateExit = true } }, new[] { "END", "menu" }));
         Host.RunFrame();
-        AudioClip Playing() => GameObject.Find("MusicManager").GetComponent<AudioSource>().clip;
+        AudioSource Music() => GameObject.Find("MusicManager").GetComponent<AudioSource>();
+        AudioClip Playing() => Music().clip;
 
         setting.musicVolume = 0;
         fsm.SendEvent("GO");
@@ -252,6 +253,9 @@ public class SaveTests : SceneTest
         Assert.Equal(0.25f, MusicManager.masterVolume);
         fsm.SendEvent("GO");
         Assert.Same(clips[(first + 1) % 3], Playing());
+        Playing().length = 90;
+        Host.RunSeconds(95);
+        Assert.True(Music().isPlaying);
         MusicManager.masterVolume = 1f;
     }
 }

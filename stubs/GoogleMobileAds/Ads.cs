@@ -98,7 +98,7 @@ namespace GoogleMobileAds.Api
 		public void Destroy() { Destroyed = true; loaded = false; }
 	}
 
-	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" and closes.</summary>
+	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" (unless MobileAds.SkipVideos) and closes.</summary>
 	public class RewardBasedVideoAd
 	{
 		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
@@ -140,7 +140,7 @@ namespace GoogleMobileAds.Api
 			if( OnAdStarted != null ) OnAdStarted( this, EventArgs.Empty );
 			StandIns.Later.Run( () => {
 				Showing = false;
-				if( OnAdRewarded != null ) OnAdRewarded( this, new Reward { Type = "coin", Amount = 1 } );
+				if( !MobileAds.SkipVideos && OnAdRewarded != null ) OnAdRewarded( this, new Reward { Type = "coin", Amount = 1 } );
 				if( OnAdClosed != null ) OnAdClosed( this, EventArgs.Empty );
 			} );
 		}

@@ -1,5 +1,6 @@
 // Stand-in for the Google Mobile Ads Unity plug-in (legacy API): requests, sizes, positions, event args,
-// and the MobileAds.AdsAvailable host/test switch (false: every load fails with "No fill").
+// and the MobileAds host/test switches: AdsAvailable (false: every load fails with "No fill") and
+// SkipVideos (true: the viewer closes a rewarded video early, unrewarded).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -14,8 +15,9 @@ namespace GoogleMobileAds.Api
 	public static class MobileAds
 	{
 		public static bool AdsAvailable = true;
+		public static bool SkipVideos;
 
-		static MobileAds() { Host.OnReset += () => AdsAvailable = true; }
+		static MobileAds() { Host.OnReset += () => { AdsAvailable = true; SkipVideos = false; }; }
 
 		// Answers a load on a later frame: null when filled, else the failure message.
 		internal static void Load( Action<string> done )

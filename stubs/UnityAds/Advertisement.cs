@@ -1,5 +1,6 @@
 // Stand-in for Unity Ads (UnityEngine.Advertisements): ready from the frame after Initialize while the
-// host/test switch Advertisement.AdsAvailable is true; Show answers Finished on a later frame, or Failed at once.
+// host/test switch Advertisement.AdsAvailable is true; Show answers Finished (Skipped while the switch SkipVideos
+// is true) on a later frame, or Failed at once.
 using System;
 using StandIns;
 
@@ -17,11 +18,12 @@ namespace UnityEngine.Advertisements
 		static bool ready;
 
 		public static bool AdsAvailable = true;
+		public static bool SkipVideos;
 		public static bool isInitialized { get; private set; }
 		public static bool testMode { get; private set; }
 		public static int ShowCount { get; private set; }
 
-		static Advertisement() { Host.OnReset += () => { AdsAvailable = true; isInitialized = ready = false; ShowCount = 0; }; }
+		static Advertisement() { Host.OnReset += () => { AdsAvailable = true; SkipVideos = false; isInitialized = ready = false; ShowCount = 0; }; }
 
 		public static void Initialize( string gameId ) { Initialize( gameId, false ); }
 
@@ -45,7 +47,7 @@ namespace UnityEngine.Advertisements
 			Action<ShowResult> cb = options != null ? options.resultCallback : null;
 			if( !IsReady() ) { if( cb != null ) cb( ShowResult.Failed ); return; }
 			ShowCount++;
-			Later.Run( () => { if( cb != null ) cb( ShowResult.Finished ); } );
+			Later.Run( () => { if( cb != null ) cb( SkipVideos ? ShowResult.Skipped : ShowResult.Finished ); } );
 		}
 	}
 }

@@ -263,6 +263,8 @@ namespace UnityEngine
         public readonly List<AudioClip> oneShots = new List<AudioClip>();
         public bool isPlaying => playing && !paused && (loop || clip.length <= 0 || Time.realtimeSinceStartup - startedAt < clip.length / Mathf.Max(pitch, 1e-3f));
         public float time => playing ? Time.realtimeSinceStartup - startedAt : 0f;
+        // Play-on-awake: a source with a clip starts when its object becomes active and enabled.
+        void OnEnable() { if (playOnAwake) Play(); }
         public void Play() { if (clip == null) return; playing = true; paused = false; startedAt = Time.realtimeSinceStartup; }
         public void Play(ulong delay) { Play(); }
         public void Stop() { playing = paused = false; }

@@ -96,7 +96,7 @@ namespace UnityEngine.UI
         public Type type;
         public bool preserveAspect;
         public float fillAmount { get => fill; set => fill = Mathf.Clamp01(value); }
-        public void SetNativeSize() { }
+        public void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = sprite.rect.size; }
     }
 
     public class RawImage : MaskableGraphic { public Texture texture; }
