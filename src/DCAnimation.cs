@@ -42,6 +42,10 @@ public static class DCAnimation
   // Stops the waits whose callback belongs to a component of go.
   public static void Stop( GameObject go )
   {
-    waits.RemoveAll( w => w.callback.Target is Component c && c && c.gameObject == go );
+    waits.RemoveAll( w =>
+    {
+      Component c = w.callback.Target as Component;
+      return c != null && c.gameObject == go;
+    } );
   }
 }

@@ -8,10 +8,6 @@ public static class MusicManager
   static AudioSource source;
   static Fader fader;
   static AudioClip current;
-  static float lastVolume = 1f;
-
-  // The last volume given to setVolume (before masterVolume scales it).
-  public static float volume { get { return lastVolume; } }
 
   static void Prepare()
   {
@@ -37,7 +33,6 @@ public static class MusicManager
   public static void setVolume( float volume, float fadeTime )
   {
     Prepare();
-    lastVolume = volume;
     fader.FadeLevel( volume, fadeTime );
   }
 

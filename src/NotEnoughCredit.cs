@@ -1,4 +1,3 @@
-using UnityEngine;
 using System;
 
 // The "not enough credit" dialog: hands the chosen button's index (0 = ok, 1 = cancel) to the caller.

@@ -7,14 +7,14 @@ public static class PoolManagerUtility
   // pool name -> prefab -> despawned instances ready for reuse
   static readonly Dictionary<string, Dictionary<GameObject, List<Transform>>> pools = new Dictionary<string, Dictionary<GameObject, List<Transform>>>();
   // every instance the pools made -> its prefab
-  static readonly Dictionary<Transform, GameObject> prefabOf = new Dictionary<Transform, GameObject>( ReferenceEqualityComparer.Instance );
+  static readonly Dictionary<Transform, GameObject> prefabOf = new Dictionary<Transform, GameObject>();
 
   static List<Transform> FreeList( string pool, GameObject prefab )
   {
     Dictionary<GameObject, List<Transform>> byPrefab;
     if( !pools.TryGetValue( pool, out byPrefab ) )
     {
-      byPrefab = new Dictionary<GameObject, List<Transform>>( ReferenceEqualityComparer.Instance );
+      byPrefab = new Dictionary<GameObject, List<Transform>>();
       pools[pool] = byPrefab;
     }
     List<Transform> list;

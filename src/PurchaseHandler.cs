@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// In-app purchases: only the store prices are shown; no purchase is made (billing answers unpaid).
+// In-app purchases: holds the prices the shop shows.
 public class PurchaseHandler : MonoBehaviour
 {
   public static PurchaseHandler Instance;

@@ -233,7 +233,7 @@ public class SaveTests : SceneTest
         setting.musicVolume = 0;
         fsm.SendEvent("GO");
         int first = Array.IndexOf(clips, Playing());
-        Assert.Equal((0.5f, 0f), (MusicManager.masterVolume, MusicManager.volume));
+        Assert.Equal((0.5f, 0f), (MusicManager.masterVolume, Music().volume));
         fsm.SendEvent("END");
         setting.musicVolume = 0.3f;
         for (int i = 1; i <= 3; i++)
@@ -242,14 +242,14 @@ public class SaveTests : SceneTest
             Assert.Same(clips[(first + i) % 3], Playing());
             fsm.SendEvent("END");
         }
-        Assert.Equal(1f, MusicManager.volume);
+        Assert.Equal(0.5f, Music().volume);
 
         fsm.SendEvent("BOSS");
         Assert.Same(clips[first], Playing());
         setting.musicVolume = 0;
         fsm.SendEvent("END");
         Assert.Same(boss[first], Playing());
-        Assert.Equal(0f, MusicManager.volume);
+        Assert.Equal(0f, Music().volume);
         Assert.Equal(0.25f, MusicManager.masterVolume);
         fsm.SendEvent("GO");
         Assert.Same(clips[(first + 1) % 3], Playing());

@@ -18,6 +18,9 @@ public abstract class SceneTest : IDisposable
     protected SceneTest() { Host.Reset(); }
     public void Dispose() { Host.Reset(); }
 
+    // The music source's volume: MusicManager's level times its master volume.
+    protected static float MusicVolume => GameObject.Find("MusicManager").GetComponent<AudioSource>().volume;
+
     // Scene-style: fields are filled before the component wakes, so it is added to an inactive object.
     protected static T Make<T>(GameObject go, Action<T> fill) where T : Component
     {

@@ -12,9 +12,6 @@ namespace GoogleMobileAds.Api
 	{
 		bool hidden;
 
-		public string AdUnitId { get; private set; }
-		public AdSize Size { get; private set; }
-		public AdPosition Position { get; private set; }
 		public bool Loaded { get; private set; }
 		public bool Destroyed { get; private set; }
 		public bool Visible { get { return Loaded && !hidden && !Destroyed; } }
@@ -24,8 +21,6 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdOpening;
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
-
-		protected AdView( string adUnitId, AdSize adSize, AdPosition position ) { AdUnitId = adUnitId; Size = adSize; Position = position; }
 
 		public void LoadAd( AdRequest request )
 		{
@@ -44,12 +39,12 @@ namespace GoogleMobileAds.Api
 
 	public class BannerView : AdView
 	{
-		public BannerView( string adUnitId, AdSize adSize, AdPosition position ) : base( adUnitId, adSize, position ) {}
+		public BannerView( string adUnitId, AdSize adSize, AdPosition position ) {}
 	}
 
 	public class NativeExpressAdView : AdView
 	{
-		public NativeExpressAdView( string adUnitId, AdSize adSize, AdPosition position ) : base( adUnitId, adSize, position ) {}
+		public NativeExpressAdView( string adUnitId, AdSize adSize, AdPosition position ) {}
 	}
 
 	/// <summary>Full-screen ad: Show (when loaded) opens it, it closes on a later frame and must be loaded again.</summary>
@@ -57,9 +52,7 @@ namespace GoogleMobileAds.Api
 	{
 		bool loaded;
 
-		public string AdUnitId { get; private set; }
 		public bool Showing { get; private set; }
-		public bool Destroyed { get; private set; }
 		public int ShowCount { get; private set; }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
@@ -68,19 +61,18 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-		public InterstitialAd( string adUnitId ) { AdUnitId = adUnitId; }
+		public InterstitialAd( string adUnitId ) {}
 
 		public void LoadAd( AdRequest request )
 		{
 			MobileAds.Load( error => {
-				if( Destroyed ) return;
 				if( error != null ) { if( OnAdFailedToLoad != null ) OnAdFailedToLoad( this, new AdFailedToLoadEventArgs { Message = error } ); return; }
 				loaded = true;
 				if( OnAdLoaded != null ) OnAdLoaded( this, EventArgs.Empty );
 			} );
 		}
 
-		public bool IsLoaded() { return loaded && !Destroyed; }
+		public bool IsLoaded() { return loaded; }
 
 		public void Show()
 		{
@@ -94,8 +86,6 @@ namespace GoogleMobileAds.Api
 				if( OnAdClosed != null ) OnAdClosed( this, EventArgs.Empty );
 			} );
 		}
-
-		public void Destroy() { Destroyed = true; loaded = false; }
 	}
 
 	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" (unless MobileAds.SkipVideos) and closes.</summary>

@@ -2,7 +2,6 @@
 // and the MobileAds host/test switches: AdsAvailable (false: every load fails with "No fill") and
 // SkipVideos (true: the viewer closes a rewarded video early, unrewarded).
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace GoogleMobileAds
@@ -26,41 +25,27 @@ namespace GoogleMobileAds.Api
 		}
 	}
 
-	public enum Gender { Unknown, Male, Female }
+	public enum Gender { Male }
 
-	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+	public enum AdPosition { Top, Bottom, Center }
 
 	public class AdSize
 	{
 		public static readonly AdSize Banner = new AdSize( 320, 50 );
 		public static readonly AdSize MediumRectangle = new AdSize( 300, 250 );
-		public static readonly AdSize SmartBanner = new AdSize( -1, -2 ); // full width, automatic height
 
-		public int Width { get; private set; }
-		public int Height { get; private set; }
-
-		public AdSize( int width, int height ) { Width = width; Height = height; }
+		public AdSize( int width, int height ) {}
 	}
 
 	public class AdRequest
 	{
-		public List<string> Keywords { get; private set; }
-		public List<string> TestDevices { get; private set; }
-		public Dictionary<string, string> Extras { get; private set; }
-		public Gender? Gender { get; private set; }
-		public bool? TagForChildDirectedTreatment { get; private set; }
-
 		public class Builder
 		{
-			readonly AdRequest r = new AdRequest {
-				Keywords = new List<string>(), TestDevices = new List<string>(), Extras = new Dictionary<string, string>() };
-
-			public Builder AddKeyword( string keyword ) { r.Keywords.Add( keyword ); return this; }
-			public Builder AddTestDevice( string deviceId ) { r.TestDevices.Add( deviceId ); return this; }
-			public Builder SetGender( Gender gender ) { r.Gender = gender; return this; }
-			public Builder TagForChildDirectedTreatment( bool tag ) { r.TagForChildDirectedTreatment = tag; return this; }
-			public Builder AddExtra( string key, string value ) { r.Extras[key] = value; return this; }
-			public AdRequest Build() { return r; }
+			public Builder AddKeyword( string keyword ) { return this; }
+			public Builder SetGender( Gender gender ) { return this; }
+			public Builder TagForChildDirectedTreatment( bool tag ) { return this; }
+			public Builder AddExtra( string key, string value ) { return this; }
+			public AdRequest Build() { return new AdRequest(); }
 		}
 	}
 

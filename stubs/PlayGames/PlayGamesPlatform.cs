@@ -16,13 +16,10 @@ namespace GooglePlayGames.BasicApi
 	{
 		public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
 
-		public bool SavedGamesEnabled { get; private set; }
-
 		public class Builder
 		{
-			bool savedGames;
-			public Builder EnableSavedGames() { savedGames = true; return this; }
-			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration { SavedGamesEnabled = savedGames }; }
+			public Builder EnableSavedGames() { return this; }
+			public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
 		}
 	}
 }
@@ -33,9 +30,8 @@ namespace GooglePlayGames
 	{
 		public bool authenticated { get; internal set; }
 		public string userName { get; internal set; }
-		public string id { get; internal set; }
 
-		internal PlayGamesLocalUser() { userName = ""; id = ""; }
+		internal PlayGamesLocalUser() { userName = ""; }
 
 		public void Authenticate( Action<bool> callback ) { PlayGamesPlatform.Instance.Authenticate( this, callback ); }
 	}
@@ -46,8 +42,6 @@ namespace GooglePlayGames
 		public double percentCompleted { get; set; }
 		public bool completed { get { return percentCompleted >= 100.0; } }
 		public bool hidden { get { return false; } }
-		public DateTime lastReportedDate { get; set; }
-		public void ReportProgress( Action<bool> callback ) { PlayGamesPlatform.Instance.ReportProgress( id, percentCompleted, callback ); }
 	}
 
 	public class PlayGamesPlatform : ISocialPlatform
@@ -58,12 +52,10 @@ namespace GooglePlayGames
 
 		readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 		readonly Dictionary<string, PlayGamesAchievement> achievements = new Dictionary<string, PlayGamesAchievement>();
-		readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
 		public static bool DebugLogEnabled;
 		public static int AchievementsUIShown, LeaderboardUIShown;
 
-		public PlayGamesClientConfiguration Configuration { get; private set; }
 		public ISavedGameClient SavedGame { get; private set; }
 		public ILocalUser localUser { get { return user; } }
 
@@ -77,7 +69,6 @@ namespace GooglePlayGames
 
 		PlayGamesPlatform( PlayGamesClientConfiguration config )
 		{
-			Configuration = config;
 			SavedGame = new DiskSavedGameClient();
 		}
 
@@ -104,7 +95,6 @@ namespace GooglePlayGames
 				bool ok = !signInRefused;
 				user.authenticated = ok;
 				user.userName = ok ? ( Environment.GetEnvironmentVariable( "PLAY_GAMES_PLAYER" ) ?? "Player" ) : "";
-				user.id = ok ? "player-" + user.userName : "";
 				if( DebugLogEnabled ) Debug.Log( "Play Games: sign-in " + ( ok ? "as " + user.userName : "refused" ) );
 				if( callback != null ) callback( ok );
 			}, 2 ); // a sign-in round trip: the caller's pending state stays up for a frame
@@ -113,7 +103,7 @@ namespace GooglePlayGames
 		public void SignOut()
 		{
 			user.authenticated = false;
-			user.userName = user.id = "";
+			user.userName = "";
 		}
 
 		public void ReportProgress( string achievementID, double progress, Action<bool> callback )
@@ -121,21 +111,13 @@ namespace GooglePlayGames
 			PlayGamesAchievement a;
 			if( !achievements.TryGetValue( achievementID, out a ) ) achievements[achievementID] = a = new PlayGamesAchievement { id = achievementID };
 			a.percentCompleted = Math.Max( a.percentCompleted, progress );
-			a.lastReportedDate = DateTime.Now;
-			Later.Run( () => { if( callback != null ) callback( true ); } );
-		}
-
-		public void ReportScore( long score, string board, Action<bool> callback )
-		{
-			long best;
-			scores[board] = scores.TryGetValue( board, out best ) ? Math.Max( best, score ) : score;
 			Later.Run( () => { if( callback != null ) callback( true ); } );
 		}
 
 		public void LoadAchievements( Action<IAchievement[]> callback )
 		{
 			var list = achievements.Values.Select( a => (IAchievement)new PlayGamesAchievement {
-				id = a.id, percentCompleted = a.percentCompleted, lastReportedDate = a.lastReportedDate } ).ToArray();
+				id = a.id, percentCompleted = a.percentCompleted } ).ToArray();
 			Later.Run( () => callback( list ) );
 		}
 

@@ -10,24 +10,21 @@ using UnityEngine;
 
 namespace GooglePlayGames.BasicApi
 {
-	public enum DataSource { ReadCacheOrNetwork, ReadNetworkOnly }
+	public enum DataSource { ReadCacheOrNetwork }
 }
 
 namespace GooglePlayGames.BasicApi.SavedGame
 {
-	public enum SelectUIStatus { SavedGameSelected = 1, UserClosedUI = 2, InternalError = -1, TimeoutError = -2, AuthenticationError = -3, BadInputError = -4 }
+	public enum SelectUIStatus { SavedGameSelected = 1, UserClosedUI = 2 }
 
-	public enum SavedGameRequestStatus { Success = 1, TimeoutError = -1, InternalError = -2, AuthenticationError = -3, BadInputError = -4 }
+	public enum SavedGameRequestStatus { Success = 1, BadInputError = -4 }
 
-	public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
+	public enum ConflictResolutionStrategy { UseLongestPlaytime }
 
 	public interface ISavedGameMetadata
 	{
 		bool IsOpen { get; }
 		string Filename { get; }
-		string Description { get; }
-		TimeSpan TotalTimePlayed { get; }
-		DateTime LastModifiedTimestamp { get; }
 	}
 
 	public struct SavedGameMetadataUpdate
@@ -63,7 +60,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		public string Filename { get; set; }
 		public string Description { get; set; }
 		public TimeSpan TotalTimePlayed { get; set; }
-		public DateTime LastModifiedTimestamp { get; set; }
 
 		public override string ToString()
 		{
@@ -88,7 +84,6 @@ namespace GooglePlayGames.BasicApi.SavedGame
 				long ticks;
 				if( lines.Length > 0 ) m.Description = lines[0];
 				if( lines.Length > 1 && long.TryParse( lines[1], out ticks ) ) m.TotalTimePlayed = new TimeSpan( ticks );
-				m.LastModifiedTimestamp = File.GetLastWriteTime( MetaPath( name ) );
 			}
 			return m;
 		}
@@ -109,16 +104,9 @@ namespace GooglePlayGames.BasicApi.SavedGame
 		public void OpenWithAutomaticConflictResolution( string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy,
 			Action<SavedGameRequestStatus, ISavedGameMetadata> callback )
 		{
-			if( string.IsNullOrEmpty( filename ) )
-			{
-				int n = 0;
-				while( File.Exists( MetaPath( "save" + n ) ) ) n++;
-				filename = "save" + n;
-			}
-			string name = filename;
 			Later.Run( () => {
-				if( !validName.IsMatch( name ) ) callback( SavedGameRequestStatus.BadInputError, null );
-				else callback( SavedGameRequestStatus.Success, Read( name, true ) );
+				if( !validName.IsMatch( filename ) ) callback( SavedGameRequestStatus.BadInputError, null );
+				else callback( SavedGameRequestStatus.Success, Read( filename, true ) );
 			} );
 		}
 

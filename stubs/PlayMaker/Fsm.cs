@@ -7,7 +7,6 @@ namespace HutongGames.PlayMaker
 	public abstract class FsmStateAction
 	{
 		public Fsm Fsm { get; internal set; }
-		public FsmState State { get; internal set; }
 		public bool Finished { get; internal set; }
 
 		public virtual void Awake() {}
@@ -22,17 +21,9 @@ namespace HutongGames.PlayMaker
 
 	public class FsmEvent
 	{
-		static readonly Dictionary<string, FsmEvent> all = new Dictionary<string, FsmEvent>();
-
 		public string Name { get; private set; }
 
-		public FsmEvent( string name ) { Name = name; all[name] = this; }
-
-		public static FsmEvent GetFsmEvent( string name )
-		{
-			FsmEvent e;
-			return all.TryGetValue( name, out e ) ? e : new FsmEvent( name );
-		}
+		public FsmEvent( string name ) { Name = name; }
 
 		public override string ToString() { return Name; }
 	}
@@ -42,10 +33,9 @@ namespace HutongGames.PlayMaker
 		internal readonly Dictionary<string, string> transitions = new Dictionary<string, string>();
 
 		public string Name { get; private set; }
-		public Fsm Fsm { get; private set; }
 		public FsmStateAction[] Actions { get; private set; }
 
-		internal FsmState( Fsm fsm, string name, FsmStateAction[] actions ) { Fsm = fsm; Name = name; Actions = actions; }
+		internal FsmState( string name, FsmStateAction[] actions ) { Name = name; Actions = actions; }
 
 		public FsmState AddTransition( string eventName, string toState )
 		{
@@ -64,19 +54,15 @@ namespace HutongGames.PlayMaker
 		readonly List<FsmState> states = new List<FsmState>();
 		int generation, entered;
 
-		public string Name { get; set; }
 		public FsmState ActiveState { get; private set; }
 		public string ActiveStateName { get { return ActiveState == null ? "" : ActiveState.Name; } }
 		public bool Started { get; private set; }
-		public FsmState[] States { get { return states.ToArray(); } }
-
-		public Fsm() { Name = "FSM"; }
 
 		public FsmState AddState( string name, params FsmStateAction[] actions )
 		{
-			var state = new FsmState( this, name, actions ?? new FsmStateAction[0] );
+			var state = new FsmState( name, actions ?? new FsmStateAction[0] );
 			states.Add( state );
-			foreach( var a in state.Actions ) { a.Fsm = this; a.State = state; a.Awake(); }
+			foreach( var a in state.Actions ) { a.Fsm = this; a.Awake(); }
 			return state;
 		}
 

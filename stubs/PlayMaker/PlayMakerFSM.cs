@@ -6,7 +6,6 @@ public class PlayMakerFSM : MonoBehaviour
 {
 	public Fsm Fsm = new Fsm();
 
-	public string FsmName { get { return Fsm.Name; } set { Fsm.Name = value; } }
 	public string ActiveStateName { get { return Fsm.ActiveStateName; } }
 
 	public void SendEvent( string eventName ) { Fsm.Event( eventName ); }

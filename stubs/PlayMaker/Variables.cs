@@ -1,11 +1,10 @@
-// Stand-in for PlayMaker's FSM variables (HutongGames.PlayMaker.FsmString, FsmInt, FsmFloat, FsmBool, FsmObject, FsmVar).
+// Stand-in for PlayMaker's FSM variables (HutongGames.PlayMaker.FsmString, FsmInt, FsmFloat, FsmObject, FsmVar).
 using System;
 
 namespace HutongGames.PlayMaker
 {
 	public abstract class NamedVariable
 	{
-		public string Name { get; set; }
 		public abstract object RawValue { get; set; }
 	}
 
@@ -30,18 +29,10 @@ namespace HutongGames.PlayMaker
 		public static implicit operator FsmFloat( float v ) { return new FsmFloat { Value = v }; }
 	}
 
-	public class FsmBool : NamedVariable
-	{
-		public bool Value;
-		public override object RawValue { get { return Value; } set { Value = (bool)value; } }
-		public static implicit operator FsmBool( bool v ) { return new FsmBool { Value = v }; }
-	}
-
 	public class FsmObject : NamedVariable
 	{
 		public UnityEngine.Object Value;
 		public override object RawValue { get { return Value; } set { Value = (UnityEngine.Object)value; } }
-		public static implicit operator FsmObject( UnityEngine.Object v ) { return new FsmObject { Value = v }; }
 	}
 
 	/// <summary>A typed value passed as a method parameter; UpdateValue re-reads a bound variable.</summary>
@@ -52,15 +43,9 @@ namespace HutongGames.PlayMaker
 		public Type Type;
 		public NamedVariable NamedVar;
 
-		public FsmVar() {}
 		public FsmVar( Type type ) { Type = type; }
 
 		public Type RealType { get { return Type ?? ( val != null ? val.GetType() : typeof( object ) ); } }
-
-		public int intValue { get { return val is int v ? v : 0; } set { SetValue( value ); } }
-		public float floatValue { get { return val is float v ? v : 0f; } set { SetValue( value ); } }
-		public bool boolValue { get { return val is bool v && v; } set { SetValue( value ); } }
-		public string stringValue { get { return val as string; } set { SetValue( value ); } }
 
 		public void SetValue( object v )
 		{

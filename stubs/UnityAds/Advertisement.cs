@@ -20,7 +20,6 @@ namespace UnityEngine.Advertisements
 		public static bool AdsAvailable = true;
 		public static bool SkipVideos;
 		public static bool isInitialized { get; private set; }
-		public static bool testMode { get; private set; }
 		public static int ShowCount { get; private set; }
 
 		static Advertisement() { Host.OnReset += () => { AdsAvailable = true; SkipVideos = false; isInitialized = ready = false; ShowCount = 0; }; }
@@ -31,16 +30,12 @@ namespace UnityEngine.Advertisements
 		{
 			if( isInitialized ) return;
 			isInitialized = true;
-			Advertisement.testMode = testMode;
 			Later.Run( () => ready = true );
 		}
 
 		public static bool IsReady() { return ready && AdsAvailable; }
-		public static bool IsReady( string placementId ) { return IsReady(); }
 
-		public static void Show() { Show( null, null ); }
 		public static void Show( ShowOptions options ) { Show( null, options ); }
-		public static void Show( string placementId ) { Show( placementId, null ); }
 
 		public static void Show( string placementId, ShowOptions options )
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's application-level API: Application, PlayerPrefs, Resources, Debug, Input, Screen, LayerMask, inspector attributes.
+// Stand-in for Unity's application-level API: Application, PlayerPrefs, Resources, Debug, Input, Screen, LayerMask.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -7,19 +7,16 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, Android = 11, LinuxEditor = 16 }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
     public static class Application
     {
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static string version = "1.0";
         public static string lastOpenedURL;
         public static int loadedLevel;
-        public static string loadedLevelName = "";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
 
         static Application() { Host.OnReset += () => { internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork; platform = RuntimePlatform.Android; lastOpenedURL = null; }; }
@@ -35,19 +32,14 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
 
         public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
-        public static void Quit() { Debug.Log("Application.Quit"); }
 
-        public static void LoadLevel(int index) { Loaded(index, ""); }
-        public static void LoadLevel(string name) { Loaded(-1, name); }
-        public static AsyncOperation LoadLevelAsync(int index) => LevelLoader.Begin(index, "");
-        public static AsyncOperation LoadLevelAsync(string name) => LevelLoader.Begin(-1, name);
-        internal static void Loaded(int index, string name)
+        public static AsyncOperation LoadLevelAsync(int index) => LevelLoader.Begin(index);
+        internal static void Loaded(int index)
         {
-            loadedLevel = index; loadedLevelName = name;
-            Debug.Log("LoadLevel " + (index >= 0 ? index.ToString() : name));
+            loadedLevel = index;
+            Debug.Log("LoadLevel " + index);
         }
     }
 
@@ -56,8 +48,7 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
-        internal int level; internal string levelName; internal int frames;
+        internal int level; internal int frames;
     }
 
     // Drives pending level loads from the frame loop: progress 0, 0.3, 0.6, 0.9 on successive frames, then done (1) when activation is allowed.
@@ -66,10 +57,10 @@ namespace UnityEngine
         static LevelLoader driver;
         readonly List<AsyncOperation> ops = new List<AsyncOperation>();
 
-        internal static AsyncOperation Begin(int level, string name)
+        internal static AsyncOperation Begin(int level)
         {
             if (driver == null) driver = new GameObject("[LevelLoader]").AddComponent<LevelLoader>();
-            var op = new AsyncOperation { level = level, levelName = name };
+            var op = new AsyncOperation { level = level };
             driver.ops.Add(op);
             return op;
         }
@@ -83,7 +74,7 @@ namespace UnityEngine
                 else if (op.allowSceneActivation)
                 {
                     op.progress = 1f; op.isDone = true; ops.Remove(op);
-                    Application.Loaded(op.level, op.levelName);
+                    Application.Loaded(op.level);
                 }
             }
         }
@@ -138,23 +129,18 @@ namespace UnityEngine
 
         static void Set(string key, object v) { prefs[key] = v; Save(); }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
-        public static void DeleteKey(string key) { if (prefs.Remove(key)) Save(); }
         public static void DeleteAll() { prefs.Clear(); Save(); }
     }
 
     public class TextAsset : Object
     {
         readonly string content;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { content = text ?? ""; }
         public string text => content;
-        public byte[] bytes => Encoding.UTF8.GetBytes(content);
         public override string ToString() => content;
     }
 
@@ -179,8 +165,6 @@ namespace UnityEngine
         }
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type type) { var a = Load(path); return a != null && type.IsInstanceOfType(a) ? a : null; }
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { progress = 1, isDone = true };
     }
 
     public static class Debug
@@ -188,18 +172,9 @@ namespace UnityEngine
         static void Write(string s) { Console.WriteLine(s); Host.Logs.Add(s); }
         static string Str(object m) => m == null ? "Null" : m.ToString();
         public static void Log(object message) => Write(Str(message));
-        public static void Log(object message, Object context) => Write(Str(message));
         public static void LogWarning(object message) => Write(Str(message));
-        public static void LogWarning(object message, Object context) => Write(Str(message));
         public static void LogError(object message) => Write(Str(message));
-        public static void LogError(object message, Object context) => Write(Str(message));
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => Write(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => Write(string.Format(format, args));
-        public static void LogException(Exception e) => Write(e.ToString());
     }
-
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
 
     public static class Input
     {
@@ -207,23 +182,11 @@ namespace UnityEngine
         static Input() { Host.OnReset += axes.Clear; }
         public static void SetAxis(string name, float value) { axes[name] = value; }
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0f;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static bool GetKey(KeyCode k) => false;
-        public static bool GetKey(string k) => false;
-        public static bool GetKeyDown(KeyCode k) => false;
-        public static bool GetKeyDown(string k) => false;
-        public static bool GetKeyUp(KeyCode k) => false;
-        public static bool GetMouseButton(int b) => false;
-        public static bool GetMouseButtonDown(int b) => false;
-        public static bool GetMouseButtonUp(int b) => false;
-        public static int touchCount => 0;
-        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public static class Screen
     {
         public static int width = 1080, height = 1920;
-        public static float dpi = 440f;
         static Screen() { Host.OnReset += () => { width = 1080; height = 1920; }; }
     }
 
@@ -235,33 +198,6 @@ namespace UnityEngine
             names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI";
             names[8] = "pBullet"; names[9] = "eBullet"; names[10] = "Player"; names[11] = "Enemy";
         }
-        public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
         public static int NameToLayer(string name) => Array.IndexOf(names, name);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (string n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
-
-    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)] public class PropertyAttribute : Attribute { }
-    public class TooltipAttribute : PropertyAttribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-    public class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public readonly float height; public SpaceAttribute() { height = 8; } public SpaceAttribute(float height) { this.height = height; } }
-    [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public class RequireComponent : Attribute
-    {
-        public Type m_Type0, m_Type1, m_Type2;
-        public RequireComponent(Type t) { m_Type0 = t; }
-        public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
-        public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
-    }
-    [AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
 }

@@ -8,13 +8,11 @@ namespace UnityEngine
     public class GUIStyle
     {
         public int fontSize;
-        public GUIStyle() { }
-        public GUIStyle(GUIStyle other) { fontSize = other.fontSize; }
     }
 
     public class GUISkin : Object
     {
-        public GUIStyle button = new GUIStyle(), label = new GUIStyle(), box = new GUIStyle(), textField = new GUIStyle();
+        public GUIStyle button = new GUIStyle(), label = new GUIStyle();
     }
 
     public static class GUI
@@ -32,7 +30,6 @@ namespace UnityEngine
         public static void BeginPass() { labels.Clear(); buttons.Clear(); }
 
         public static void Label(Rect position, string text) { labels.Add(text); }
-        public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
         public static bool Button(Rect position, string text) => Button(position, text, skin.button);
         public static bool Button(Rect position, string text, GUIStyle style)
         {
@@ -51,7 +48,6 @@ namespace UnityEngine
         public static ISocialPlatform Active { get => active ??= new LocalSocialPlatform(); set => active = value; }
         public static ILocalUser localUser => Active.localUser;
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => Active.ReportProgress(achievementID, progress, callback);
-        public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
         public static void LoadAchievements(Action<IAchievement[]> callback) => Active.LoadAchievements(callback);
         public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
@@ -63,7 +59,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
@@ -78,16 +73,12 @@ namespace UnityEngine.SocialPlatforms
         double percentCompleted { get; set; }
         bool completed { get; }
         bool hidden { get; }
-        DateTime lastReportedDate { get; }
-        void ReportProgress(Action<bool> callback);
     }
 
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
-        void Authenticate(ILocalUser user, Action<bool> callback);
         void ReportProgress(string achievementID, double progress, Action<bool> callback);
-        void ReportScore(long score, string board, Action<bool> callback);
         void LoadAchievements(Action<IAchievement[]> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
@@ -101,7 +92,6 @@ namespace UnityEngine.SocialPlatforms
             readonly LocalSocialPlatform platform;
             public LocalUser(LocalSocialPlatform p) { platform = p; }
             public string userName => "";
-            public string id => "0";
             public bool authenticated => false;
             public void Authenticate(Action<bool> callback) => platform.Authenticate(this, callback);
         }
@@ -109,7 +99,6 @@ namespace UnityEngine.SocialPlatforms
         public ILocalUser localUser { get; }
         public void Authenticate(ILocalUser user, Action<bool> callback) { callback?.Invoke(false); }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { callback?.Invoke(false); }
-        public void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(false); }
         public void LoadAchievements(Action<IAchievement[]> callback) { callback?.Invoke(new IAchievement[0]); }
         public void ShowAchievementsUI() { }
         public void ShowLeaderboardUI() { }

@@ -14,11 +14,9 @@ namespace UnityEngine
         public static float time => (float)now;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float unscaledTime => (float)real;
         public static float realtimeSinceStartup => (float)real;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
     }
 
     public static class Host
@@ -194,8 +192,7 @@ namespace UnityEngine
             if (!co.owner || !co.owner.gameObject.Live) { co.done = true; return false; }
             switch (co.wait)
             {
-                case WaitForSeconds:
-                case WaitForSecondsRealtime: return (co.wait is WaitForSeconds ? Time.now : Time.real) >= co.wakeTime;
+                case WaitForSeconds: return Time.now >= co.wakeTime;
                 case Coroutine inner: return inner.done;
                 case null: return true;
             }
@@ -213,7 +210,6 @@ namespace UnityEngine
             co.wait = co.routine.Current;
             co.resumeFrame = Time.frameCount + 1;
             if (co.wait is WaitForSeconds w) co.wakeTime = Time.now + w.seconds;
-            else if (co.wait is WaitForSecondsRealtime r) co.wakeTime = Time.real + r.seconds;
             else if (co.wait is IEnumerator nested) co.wait = co.owner.StartCoroutine(nested);
         }
     }

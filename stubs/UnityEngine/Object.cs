@@ -2,7 +2,6 @@
 // fake-null after Destroy, Instantiate by reflection (see CoreClone.cs), lifecycle messages driven by Host.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -32,15 +31,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) { if (!Dead(obj)) Host.DestroyLater(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (!Dead(obj)) Host.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object target) { }
 
-        public static Object Instantiate(Object original) => Clone.Copy(original, null, null, null);
         public static T Instantiate<T>(T original) where T : Object => (T)Clone.Copy(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone.Copy(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone.Copy(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone.Copy(original, position, rotation, parent);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone.Copy(original, null, null, parent);
 
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Host.Find(type).FirstOrDefault();
@@ -72,16 +64,10 @@ namespace UnityEngine
         public bool CompareTag(string t) => go.tag == t;
 
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
-        public T[] GetComponents<T>() => go.GetComponents<T>();
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
 
-        public void SendMessage(string methodName) => go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
 
         internal virtual bool WantsEnable => true;
 
@@ -126,17 +112,7 @@ namespace UnityEngine
             Host.Step(co);
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Host.routines) if (c.routine == routine) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in Host.routines) if (c.owner == (object)this) c.done = true; }
-
-        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time));
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            var m = Host.Method(GetType(), methodName, 0);
-            if (m != null) Host.Invoke(this, m, null);
-        }
     }
 
     public class YieldInstruction { }
@@ -154,12 +130,6 @@ namespace UnityEngine
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float time) { seconds = time; }
-    }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 }

@@ -1,14 +1,13 @@
 // Stand-in for UnityEngine.Transform and RectTransform: a real parent/child hierarchy with local position,
 // rotation and scale; world values are composed through the parents.
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
+    public enum Space { Self }
 
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         Vector3 lp = Vector3.zero, ls = Vector3.one;
         Quaternion lr = Quaternion.identity;
@@ -33,9 +32,7 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value.x, value.y, value.z); }
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
-        public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -48,8 +45,6 @@ namespace UnityEngine
             v = Quaternion.Inverse(lr) * v;
             return new Vector3(Div(v.x, ls.x), Div(v.y, ls.y), Div(v.z, ls.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
         public Transform parent { get => parentT; set => SetParent(value, true); }
@@ -74,9 +69,7 @@ namespace UnityEngine
         }
         internal virtual void CopyLocal(Transform t) { lp = t.lp; lr = t.lr; ls = t.ls; }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public Transform FindChild(string name) => Find(name);
         public Transform Find(string name)
         {
@@ -87,22 +80,11 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.Self ? rotation * translation : translation;
+        public void Translate(Vector3 translation, Space relativeTo) => position += rotation * translation;
         public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo) => Turn(Quaternion.Euler(eulers.x, eulers.y, eulers.z), relativeTo);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo) => Turn(Quaternion.AngleAxis(angle, axis), relativeTo);
-        void Turn(Quaternion q, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) lr = lr * q;
-            else rotation = q * rotation;
-        }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo) => lr = lr * Quaternion.AngleAxis(angle, axis);
     }
 
     public class RectTransform : Transform

@@ -32,13 +32,6 @@ public class iTweenPath : MonoBehaviour
 		return p == null ? null : p.nodes.ToArray();
 	}
 
-	public static Vector3[] GetPathReversed( string requestedName )
-	{
-		var nodes = GetPath( requestedName );
-		if( nodes != null ) Array.Reverse( nodes );
-		return nodes;
-	}
-
 	public static bool GetClosedPath( string requestedName )
 	{
 		var p = Find( requestedName );
