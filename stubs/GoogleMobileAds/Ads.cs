@@ -48,12 +48,12 @@ namespace GoogleMobileAds.Api
 	}
 
 	/// <summary>Full-screen ad: Show (when loaded) opens it, it closes on a later frame and must be loaded again.</summary>
-	public class InterstitialAd
+	public abstract class FullScreenAd
 	{
-		bool loaded;
+		protected bool loaded;
 
-		public bool Showing { get; private set; }
-		public int ShowCount { get; private set; }
+		public bool Showing { get; protected set; }
+		public int ShowCount { get; protected set; }
 
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
@@ -61,9 +61,7 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<EventArgs> OnAdClosed;
 		public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-		public InterstitialAd( string adUnitId ) {}
-
-		public void LoadAd( AdRequest request )
+		protected void Load()
 		{
 			MobileAds.Load( error => {
 				if( error != null ) { if( OnAdFailedToLoad != null ) OnAdFailedToLoad( this, new AdFailedToLoadEventArgs { Message = error } ); return; }
@@ -74,65 +72,50 @@ namespace GoogleMobileAds.Api
 
 		public bool IsLoaded() { return loaded; }
 
-		public void Show()
-		{
-			if( !IsLoaded() || Showing ) return;
-			loaded = false;
-			Showing = true;
-			ShowCount++;
-			if( OnAdOpening != null ) OnAdOpening( this, EventArgs.Empty );
-			StandIns.Later.Run( () => {
-				Showing = false;
-				if( OnAdClosed != null ) OnAdClosed( this, EventArgs.Empty );
-			} );
-		}
-	}
-
-	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" (unless MobileAds.SkipVideos) and closes.</summary>
-	public class RewardBasedVideoAd
-	{
-		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
-
-		bool loaded;
-
-		public static RewardBasedVideoAd Instance { get { return instance; } }
-		public bool Showing { get; private set; }
-		public int ShowCount { get; private set; }
-
-		public event EventHandler<EventArgs> OnAdLoaded;
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		public event EventHandler<EventArgs> OnAdOpening;
-		public event EventHandler<EventArgs> OnAdStarted;
-		public event EventHandler<Reward> OnAdRewarded;
-		public event EventHandler<EventArgs> OnAdClosed;
-		public event EventHandler<EventArgs> OnAdLeavingApplication;
-
-		RewardBasedVideoAd() { Host.OnReset += () => { loaded = false; Showing = false; ShowCount = 0; }; }
-
-		public void LoadAd( AdRequest request, string adUnitId )
-		{
-			MobileAds.Load( error => {
-				if( error != null ) { if( OnAdFailedToLoad != null ) OnAdFailedToLoad( this, new AdFailedToLoadEventArgs { Message = error } ); return; }
-				loaded = true;
-				if( OnAdLoaded != null ) OnAdLoaded( this, EventArgs.Empty );
-			} );
-		}
-
-		public bool IsLoaded() { return loaded; }
-
-		public void Show()
+		// started runs right after OnAdOpening; closing runs on the later frame, just before OnAdClosed.
+		protected void Open( Action started, Action closing )
 		{
 			if( !loaded || Showing ) return;
 			loaded = false;
 			Showing = true;
 			ShowCount++;
 			if( OnAdOpening != null ) OnAdOpening( this, EventArgs.Empty );
-			if( OnAdStarted != null ) OnAdStarted( this, EventArgs.Empty );
+			if( started != null ) started();
 			StandIns.Later.Run( () => {
 				Showing = false;
-				if( !MobileAds.SkipVideos && OnAdRewarded != null ) OnAdRewarded( this, new Reward { Type = "coin", Amount = 1 } );
+				if( closing != null ) closing();
 				if( OnAdClosed != null ) OnAdClosed( this, EventArgs.Empty );
 			} );
+		}
+	}
+
+	public class InterstitialAd : FullScreenAd
+	{
+		public InterstitialAd( string adUnitId ) {}
+
+		public void LoadAd( AdRequest request ) { Load(); }
+
+		public void Show() { Open( null, null ); }
+	}
+
+	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" (unless MobileAds.SkipVideos) and closes.</summary>
+	public class RewardBasedVideoAd : FullScreenAd
+	{
+		static readonly RewardBasedVideoAd instance = new RewardBasedVideoAd();
+
+		public static RewardBasedVideoAd Instance { get { return instance; } }
+
+		public event EventHandler<EventArgs> OnAdStarted;
+		public event EventHandler<Reward> OnAdRewarded;
+
+		RewardBasedVideoAd() { Host.OnReset += () => { loaded = false; Showing = false; ShowCount = 0; }; }
+
+		public void LoadAd( AdRequest request, string adUnitId ) { Load(); }
+
+		public void Show()
+		{
+			Open( () => { if( OnAdStarted != null ) OnAdStarted( this, EventArgs.Empty ); },
+				() => { if( !MobileAds.SkipVideos && OnAdRewarded != null ) OnAdRewarded( this, new Reward { Type = "coin", Amount = 1 } ); } );
 		}
 	}
 }
