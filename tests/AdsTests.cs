@@ -72,14 +72,14 @@ public class AdsTests : SceneTest
         Assert.Equal(0, Video.ShowCount);
         for (int i = 0; i < 5 && Video.ShowCount == 0; i++) Host.RunFrame();
         Assert.True(Video.Showing);
-        Assert.Equal(0f, MusicVolume);
+        Assert.Equal(0f, Music.volume);
         Host.RunFrame();
         Assert.False(Video.Showing);
         Host.RunSeconds(0.45f);
         Assert.Empty(got);
         Host.RunSeconds(0.1f);
         Assert.Equal(new[] { (1, true) }, got);
-        Assert.Equal(1f, MusicVolume);
+        Assert.Equal(1f, Music.volume);
         Assert.True(Video.IsLoaded());
         Assert.Equal(1, Video.ShowCount);
     }
@@ -148,16 +148,16 @@ public class AdsTests : SceneTest
         SettingData.Instance.musicVolume = 0.4f;
         ads.ShowInterstitial();
         Assert.True(first.Showing);
-        Assert.Equal(0f, MusicVolume);
+        Assert.Equal(0f, Music.volume);
         Host.RunFrame();
         Assert.False(first.Showing);
-        Assert.Equal(1f, MusicVolume);
+        Assert.Equal(1f, Music.volume);
 
         SettingData.Instance.musicVolume = 0;
         ads.ShowInterstitialGift();
         Host.RunFrame();
         Assert.Equal(1, Ad<InterstitialAd>("interstitialGift").ShowCount);
-        Assert.Equal(0f, MusicVolume);
+        Assert.Equal(0f, Music.volume);
         Assert.False(ads.CheckInterstitialGift());
     }
 

@@ -379,9 +379,9 @@ public class MenuTests : SceneTest
         ItemDialog().Close();
 
         p.ButtonAct_AdsResurrection();
-        Assert.Equal(0f, MusicVolume);
+        Assert.Equal(0f, Music.volume);
         Host.RunSeconds(0.8f);
-        Assert.Equal(1f, MusicVolume);
+        Assert.Equal(1f, Music.volume);
         Assert.Equal("12", count.resurrectionCountText.text);
         Assert.Equal("12", Saved("Player1", "resurrection"));
         Assert.Equal("x1", ItemDialog().amountText.text);
@@ -417,7 +417,7 @@ public class MenuTests : SceneTest
         Ok();
         p.ButtonAct_AdsResurrection();
         Assert.Equal(NoAds, Dialog());
-        Assert.Equal(1f, MusicVolume);
+        Assert.Equal(1f, Music.volume);
         Ok();
 
         SettingData.Instance.lastShieldVideoAd = DateTime.Now.AddMinutes(-5).ToString();

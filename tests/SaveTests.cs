@@ -227,13 +227,12 @@ public class SaveTests : SceneTest
             ("battle", new FsmStateAction[] { new PMBattleMusicPlay { musicSource = clips, volume = 0.5f } }, new[] { "END", "menu" }),
             ("boss", new FsmStateAction[] { new PMBattleMusicPlay { musicSource = boss, volume = 0.25f, actionInStateExit = true } }, new[] { "END", "menu" }));
         Host.RunFrame();
-        AudioSource Music() => GameObject.Find("MusicManager").GetComponent<AudioSource>();
-        AudioClip Playing() => Music().clip;
+        AudioClip Playing() => Music.clip;
 
         setting.musicVolume = 0;
         fsm.SendEvent("GO");
         int first = Array.IndexOf(clips, Playing());
-        Assert.Equal((0.5f, 0f), (MusicManager.masterVolume, Music().volume));
+        Assert.Equal((0.5f, 0f), (MusicManager.masterVolume, Music.volume));
         fsm.SendEvent("END");
         setting.musicVolume = 0.3f;
         for (int i = 1; i <= 3; i++)
@@ -242,20 +241,20 @@ public class SaveTests : SceneTest
             Assert.Same(clips[(first + i) % 3], Playing());
             fsm.SendEvent("END");
         }
-        Assert.Equal(0.5f, Music().volume);
+        Assert.Equal(0.5f, Music.volume);
 
         fsm.SendEvent("BOSS");
         Assert.Same(clips[first], Playing());
         setting.musicVolume = 0;
         fsm.SendEvent("END");
         Assert.Same(boss[first], Playing());
-        Assert.Equal(0f, Music().volume);
+        Assert.Equal(0f, Music.volume);
         Assert.Equal(0.25f, MusicManager.masterVolume);
         fsm.SendEvent("GO");
         Assert.Same(clips[(first + 1) % 3], Playing());
         Playing().length = 90;
         Host.RunSeconds(95);
-        Assert.True(Music().isPlaying);
+        Assert.True(Music.isPlaying);
         MusicManager.masterVolume = 1f;
     }
 }

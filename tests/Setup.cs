@@ -18,8 +18,8 @@ public abstract class SceneTest : IDisposable
     protected SceneTest() { Host.Reset(); }
     public void Dispose() { Host.Reset(); }
 
-    // The music source's volume: MusicManager's level times its master volume.
-    protected static float MusicVolume => GameObject.Find("MusicManager").GetComponent<AudioSource>().volume;
+    // MusicManager's source; its volume is the music level times the master volume.
+    protected static AudioSource Music => GameObject.Find("MusicManager").GetComponent<AudioSource>();
 
     // Scene-style: fields are filled before the component wakes, so it is added to an inactive object.
     protected static T Make<T>(GameObject go, Action<T> fill) where T : Component
