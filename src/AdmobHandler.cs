@@ -197,10 +197,12 @@ public class AdmobHandler : MonoBehaviour {
 		if (bannerView != null)
 		{
 			bannerView.Destroy();
+			bannerView = null;
 		}
         if (bannerBottomView!=null)
         {
             bannerBottomView.Destroy();
+            bannerBottomView = null;
         }
     }
     /// <summary>
@@ -325,7 +327,11 @@ public class AdmobHandler : MonoBehaviour {
         string adUnitId = "YOUR_INTERSTITIAL_AD_UNIT_ID";
 
         // A new InterstitialAd is created on every request and its handlers are attached to that
-        // new object.
+        // new object; the previous one is destroyed first.
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(adUnitId);
 
         // Register for ad events.
@@ -359,6 +365,10 @@ public class AdmobHandler : MonoBehaviour {
         }
         string adUnitId = "YOUR_GIFT_INTERSTITIAL_AD_UNIT_ID";
 
+        if (interstitialGift != null)
+        {
+            interstitialGift.Destroy();
+        }
         interstitialGift = new InterstitialAd(adUnitId);
 
         // Register for ad events.
@@ -409,8 +419,8 @@ public class AdmobHandler : MonoBehaviour {
     {
         rewardAction = handler;
 
-        Debug.Log("rewardVideo.IsLoad : " + rewardVideo.IsLoaded());
-        if (rewardVideo.IsLoaded())
+        Debug.Log("rewardVideo.IsLoad : " + (rewardVideo != null && rewardVideo.IsLoaded()));
+        if (rewardVideo != null && rewardVideo.IsLoaded())
         {
             // The isProcessing flag drops repeat taps during the 0.2 s delay before Show, so one
             // call produces only one Show.
@@ -550,7 +560,7 @@ public class AdmobHandler : MonoBehaviour {
     {
         print("HandleRewardBasedVideoStarted event received");
         // The reference is cleared so the next RequestRewardVideo does not take the IsLoaded
-        // shortcut. Until a reload happens, ShowRewardVideo would dereference null.
+        // shortcut. Until a reload happens, ShowRewardVideo answers (0, false).
         rewardVideo = null;
         // The reward result is reset for this viewing. OnAdRewarded may set it before Closed.
         rewardSuccess = false;

@@ -18,6 +18,12 @@ public class BulletLevelTest : MonoBehaviour {
 
 	void Update () {}
 
+	void OnDestroy ()
+	{
+		if (DataClass.Instance != null)
+			DataClass.Instance.userData.OnPlayerChange.OnAction -= PlanesTypeChange;
+	}
+
 	public void ButtonAct_Left()
 	{
 		if (amount > 0) {
@@ -42,14 +48,14 @@ public class BulletLevelTest : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// When the ship changes, the displayed level resets to 0, but that plane's stored level is
-	/// left untouched.
+	/// When the ship changes, the displayed level becomes that plane's stored level, which is left
+	/// untouched.
 	/// </summary>
 	void PlanesTypeChange(string id, int value)
 	{
 		if (id.Equals ("lastship")) {
 			type = value;
-			amount = 0;
+			amount = DataClass.Instance.userData.buyPlaneData[type].Primaryweaponlv;
 			Display ();
 		}
 	}

@@ -68,7 +68,7 @@ public class CoinAnim : MonoBehaviour
         _time += Time.deltaTime * 5;
         _myTF.position = target.position;
         _myTF.localScale = Vector3.Lerp( Vector3.one, Vector3.zero, _time );
-        if ( _time >= 0 )
+        if ( _time >= 1 )
         {
           // The amount is credited only here, when the coin reaches the player, before it returns
           // to the pool.

@@ -343,6 +343,9 @@ public class Curver : MonoBehaviour
             if( len > tmpLen )
 			{
                 len = tmpLen;
+			}
+            else
+			{
                 bossTf = pos;
 			}
 		}

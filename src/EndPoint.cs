@@ -55,7 +55,8 @@ public class EndPoint : MonoBehaviour {
             myTF.localPosition = new Vector3(myTF.localPosition.x, myTF.localPosition.y, 0.0f);
 
             // The target is re-picked every frame and becomes null as soon as power mode is off.
-            target = DataClass.Instance.gameData.PowerMode == 1 ? ( EnemyControl.Instance == null ? null : EnemyControl.Instance.FindNearBoss( planeObject.transform.position ) ) : null;
+            // Without a Player (the weapon preview) the nearest boss is taken from this end point.
+            target = DataClass.Instance.gameData.PowerMode == 1 ? ( EnemyControl.Instance == null ? null : EnemyControl.Instance.FindNearBoss( ( planeObject ? planeObject.transform : myTF ).position ) ) : null;
         }
         else
         {
@@ -83,7 +84,7 @@ public class EndPoint : MonoBehaviour {
                     vec.x = right;
                 }
 
-                target = EnemyControl.Instance == null ? null : EnemyControl.Instance.FindNearBoss( planeObject.transform.position );
+                target = EnemyControl.Instance == null ? null : EnemyControl.Instance.FindNearBoss( ( planeObject ? planeObject.transform : myTF ).position );
             }
 
             myTF.localPosition = vec;

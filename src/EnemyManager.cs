@@ -106,12 +106,12 @@ public class EnemyManager : MonoBehaviour {
         angle = myTf.AngleToPoint2D( backupPos ) + 180;
         backupPos = myTf.position;
         myTf.eulerAngles = new Vector3( 0, 0, angle );
-        // Turn rate in degrees scaled by frame time; the wrap below keeps a 359 to 1 degree
-        // crossing from reading as a full turn.
-        float tiltValue = (angle - backupAngle) * Time.deltaTime;
+        // Turn in degrees since last frame; the wrap below keeps a 359 to 1 degree crossing from
+        // reading as a full turn, and the turn is scaled by frame time after it.
+        float tiltValue = (angle - backupAngle);
         backupAngle = angle;
         if( tiltValue > 180 ) {
-            tiltValue = 360 - tiltValue;
+            tiltValue = tiltValue - 360;
         }
         else if( tiltValue < -180 ) {
             tiltValue = 360 + tiltValue;
@@ -119,7 +119,7 @@ public class EnemyManager : MonoBehaviour {
         
         // The scaled turn rate banks the anchor at up to 50 degrees about Y, and the Slerp eases
         // it there instead of snapping.
-        rotation.eulerAngles = new Vector3( 0, Mathf.Clamp( tiltValue * 5000, -50f, 50f ), 0 );
+        rotation.eulerAngles = new Vector3( 0, Mathf.Clamp( tiltValue * Time.deltaTime * 5000, -50f, 50f ), 0 );
         anchor.localRotation = Quaternion.Slerp( anchor.localRotation, rotation, Time.deltaTime * 3f );
 
         // Only fires between 10% and 90% of the current path, so shots are not fired from the

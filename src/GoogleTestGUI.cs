@@ -232,7 +232,7 @@ public class GoogleTestGUI : MonoBehaviour
         {
             Debug.Log("SaveGameLoaded, success=" + status);
             // handle processing the byte array data
-            mStatusText = Encoding.Default.GetString(data);
+            mStatusText = Encoding.UTF8.GetString(data);
         }
         else
         {

@@ -58,7 +58,10 @@ public class ICloudManager : MonoBehaviour
     public void SaveCloud(string strMessage)
     {
         Debug.Log("UnityLog1");
-        iCloudSaveData(strMessage);
+        if (!Application.isEditor)
+        {
+            iCloudSaveData(strMessage);
+        }
     }
 
     Action < bool > selectAction;

@@ -27,6 +27,12 @@ public class MissileLevelTest : MonoBehaviour {
 	
 	}
 
+    void OnDestroy()
+    {
+        if (DataClass.Instance != null)
+            DataClass.Instance.userData.OnPlayerChange.OnAction -= PlanesTypeChange;
+    }
+
     public void ButtonAct_Left()
     {
         if (amount > 0)
@@ -53,7 +59,7 @@ public class MissileLevelTest : MonoBehaviour {
     }
 
     /// <summary>
-    /// A ship change shows 0 but writes nothing. The new ship's stored level stays as it was until
+    /// A ship change shows the new ship's stored level but writes nothing. It stays as it was until
     /// a button is pressed.
     /// </summary>
     void PlanesTypeChange( string id, int value )
@@ -61,7 +67,7 @@ public class MissileLevelTest : MonoBehaviour {
         if( id.Equals( "lastship" ) )
         {
             type = value;
-            amount = 0;
+            amount = DataClass.Instance.userData.buyPlaneData[type].Secondlyweaponlv;
             Display();
         }
     }

@@ -24,6 +24,7 @@ public class PlaneManager : MonoBehaviour
 	private bool isWarning;
 	private float laserDmg;
 	private float accumulateTime;
+	private float bossHitTime;
 	private float dodge;
 	private GameObject destroyFxPrefab;
 	
@@ -93,8 +94,8 @@ public class PlaneManager : MonoBehaviour
 			break;
 		case "boss":
 			// The contact time is stamped so that OnTriggerStay2D repeats boss damage no more
-			// often than every 0.5 s.
-			accumulateTime = Time.time;
+			// often than every 0.5 s; laser contact keeps its own stamp.
+			bossHitTime = Time.time;
 			Debug.Log("boss start");
 			SetDamage(damage);
 			break;
@@ -154,10 +155,10 @@ public class PlaneManager : MonoBehaviour
 			accumulateTime = Time.time;
 			break;
 		case "boss":
-			float deltaTime2 = Time.time - accumulateTime;
+			float deltaTime2 = Time.time - bossHitTime;
 			if (deltaTime2 > 0.5f) {
 				SetDamage(damage);
-				accumulateTime = Time.time;
+				bossHitTime = Time.time;
 				Debug.Log("boss hit!");
 			}
 			break;
@@ -268,8 +269,8 @@ public class PlaneManager : MonoBehaviour
 
 	public void Destruction()
 	{
-		// Destroy takes effect at the end of the frame. After that, this check makes further calls
-		// return early.
+		// Destroy takes effect at the end of the frame, so mainPlanes is cleared at once and this
+		// check makes further calls return early, even in the same physics step.
 		if (mainPlanes == null) {
 			return;
 		}
@@ -288,6 +289,7 @@ public class PlaneManager : MonoBehaviour
 		DCUtility.soundPopAtOrigin("player_down");
 		PlayerControl.Instance.IsControll = false;
 		Destroy(this.mainPlanes);
+		this.mainPlanes = null;
 		StoryboardManager.Instance.fsm.SendEvent("GAMEOVER");
 	}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using UnityEngine.UI;
 
 /// <summary>
@@ -195,7 +196,7 @@ public class ProtectItemUI : MonoBehaviour
         if (Application.platform == RuntimePlatform.WindowsEditor)
         {
             lastShieldAdsTime = DateTime.Now;
-            SettingData.Instance.lastShieldVideoAd = lastShieldAdsTime.ToString();
+            SettingData.Instance.lastShieldVideoAd = lastShieldAdsTime.ToString(CultureInfo.InvariantCulture);
             SettingData.SetSequreString("lastShieldVideoAd", SettingData.Instance.lastShieldVideoAd, SettingData.Instance.enter);
             ActiveShieldAdButton();
 
@@ -241,7 +242,7 @@ public class ProtectItemUI : MonoBehaviour
                     // The cooldown is stored and written to secure settings before the item is
                     // granted, so it persists across restarts.
                     lastShieldAdsTime = DateTime.Now;
-                    SettingData.Instance.lastShieldVideoAd = lastShieldAdsTime.ToString();
+                    SettingData.Instance.lastShieldVideoAd = lastShieldAdsTime.ToString(CultureInfo.InvariantCulture);
                     SettingData.SetSequreString("lastShieldVideoAd", SettingData.Instance.lastShieldVideoAd, SettingData.Instance.enter);
                     ActiveShieldAdButton();
 
@@ -299,7 +300,7 @@ public class ProtectItemUI : MonoBehaviour
             else if(type == 1 && success)
             {
                 lastResurrectionAdsTime = DateTime.Now;
-                SettingData.Instance.lastResurrectionVideoAd = lastResurrectionAdsTime.ToString();
+                SettingData.Instance.lastResurrectionVideoAd = lastResurrectionAdsTime.ToString(CultureInfo.InvariantCulture);
                 SettingData.SetSequreString("lastResurrectionVideoAd", SettingData.Instance.lastResurrectionVideoAd, SettingData.Instance.enter);
                 ActiveResurrectionAdButton();
 
@@ -336,17 +337,17 @@ public class ProtectItemUI : MonoBehaviour
             // With no saved time the last ad is put 10 minutes back, so the ad is available at
             // once.
             lastShieldAdsTime = DateTime.Now.AddMinutes(-10);
-            SettingData.Instance.lastShieldVideoAd = lastShieldAdsTime.ToString();
+            SettingData.Instance.lastShieldVideoAd = lastShieldAdsTime.ToString(CultureInfo.InvariantCulture);
         }
         else
-            lastShieldAdsTime = DateTime.Parse(SettingData.Instance.lastShieldVideoAd);
+            lastShieldAdsTime = DateTime.Parse(SettingData.Instance.lastShieldVideoAd, CultureInfo.InvariantCulture);
 
         if (string.IsNullOrEmpty(SettingData.Instance.lastResurrectionVideoAd))
         {
             lastResurrectionAdsTime = DateTime.Now.AddMinutes(-10);
-            SettingData.Instance.lastResurrectionVideoAd = lastResurrectionAdsTime.ToString();
+            SettingData.Instance.lastResurrectionVideoAd = lastResurrectionAdsTime.ToString(CultureInfo.InvariantCulture);
         }
         else
-            lastResurrectionAdsTime = DateTime.Parse(SettingData.Instance.lastResurrectionVideoAd);
+            lastResurrectionAdsTime = DateTime.Parse(SettingData.Instance.lastResurrectionVideoAd, CultureInfo.InvariantCulture);
     }
 }

@@ -3,6 +3,7 @@ using System;
 using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Holds save data as string dictionaries keyed by the XML attribute names. It converts them to and
@@ -370,9 +371,9 @@ public class SaveDataManager : MonoBehaviour
   }
   public void AddPlayerDic( string key, float value )
   {
-    // Formatted with the current culture; Convert.ToSingle in SaveData2UserData reads it back with
-    // the current culture too.
-    AddPlayerDic( key, value.ToString() );
+    // Formatted with the invariant culture; Convert.ToSingle in SaveData2UserData reads it back
+    // with the invariant culture too, so a change of device locale does not alter the value.
+    AddPlayerDic( key, value.ToString( CultureInfo.InvariantCulture ) );
   }
 
   // CONF DICTIONARY
@@ -675,7 +676,7 @@ public class SaveDataManager : MonoBehaviour
     userData.planeno = int.Parse( GetPlayerDic( "planeno" ) );
     userData.life = int.Parse( GetPlayerDic( "life" ) );
     userData.maxlife = int.Parse( GetPlayerDic( "maxlife" ) );
-    userData.attack = Convert.ToSingle( GetPlayerDic( "attack" ) );
+    userData.attack = Convert.ToSingle( GetPlayerDic( "attack" ), CultureInfo.InvariantCulture );
     userData.nattack = int.Parse( GetPlayerDic( "nattack" ) );
     userData.icshield = int.Parse( GetPlayerDic( "icshield" ) );
     userData.ichp = int.Parse( GetPlayerDic( "ichp" ) );

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// 상점 관련 Script
@@ -40,6 +41,9 @@ public class ShopUI : MonoBehaviour
 
     void OnEnable()
     {
+        // Disabling the panel stops WaitVideo, so a flag it left set is cleared here.
+        isProcessing = false;
+
         // SettingData is also needed here; without it Update stays idle.
         if (DataClass.Instance == null || DataClass.Instance.userData == null || SettingData.Instance == null)
         {
@@ -76,10 +80,10 @@ public class ShopUI : MonoBehaviour
         {
             // With no saved time the gift is ready at once, 30 minutes in the past.
             lastInterstitalShowTime = DateTime.Now.AddMinutes(-30);
-            SettingData.Instance.lastShopInterstitalAd = lastInterstitalShowTime.ToString();
+            SettingData.Instance.lastShopInterstitalAd = lastInterstitalShowTime.ToString(CultureInfo.InvariantCulture);
         }
         else
-            lastInterstitalShowTime = DateTime.Parse(SettingData.Instance.lastShopInterstitalAd);
+            lastInterstitalShowTime = DateTime.Parse(SettingData.Instance.lastShopInterstitalAd, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -160,7 +164,7 @@ public class ShopUI : MonoBehaviour
         // The timer is reset and saved before the reward dialog so a second tap cannot claim the
         // gift twice.
         lastInterstitalShowTime = DateTime.Now;
-        SettingData.Instance.lastShopInterstitalAd = lastInterstitalShowTime.ToString();
+        SettingData.Instance.lastShopInterstitalAd = lastInterstitalShowTime.ToString(CultureInfo.InvariantCulture);
         SettingData.SetSequreString("lastShopInterstitalAd", SettingData.Instance.lastShopInterstitalAd, SettingData.Instance.enter);
         ActiveAdButton();
 

@@ -45,6 +45,10 @@ public class AdsTests : SceneTest
     {
         var ads = Scene(0);
         Host.RunSeconds(0.1f);
+        var got = new List<(int, bool)>();
+        ads.ShowRewardVideo((t, ok) => got.Add((t, ok)));
+        Assert.Equal((0, false), got.Single());
+        got.Clear();
         Assert.NotNull(Ad<InterstitialAd>("interstitialGift"));
         Assert.Null(Top);
         Host.RunSeconds(0.3f);
@@ -66,7 +70,6 @@ public class AdsTests : SceneTest
         ads.HideAllBanner();
         Assert.False(Top.Visible || Bottom.Visible);
 
-        var got = new List<(int, bool)>();
         ads.ShowRewardVideo((t, ok) => got.Add((t, ok)));
         Host.RunSeconds(0.15f);
         Assert.Equal(0, Video.ShowCount);
@@ -214,8 +217,9 @@ public class AdsTests : SceneTest
 
         Host.RunSeconds(1f);
         ads.ShowBanner();
+        var (top, bottom) = (Top, Bottom);
         ads.DestroyBanner();
-        Assert.True(Top.Destroyed && Bottom.Destroyed && !Top.Visible);
+        Assert.True(top.Destroyed && bottom.Destroyed && !top.Visible);
     }
 }
 

@@ -215,7 +215,10 @@ public class GameplayTests : SceneTest
 
         var boss = new GameObject("boss") { tag = "boss" };
         boss.transform.position = new Vector3(0, 6, 0);
+        var far = new GameObject("far").transform;
+        far.position = new Vector3(0, 9, 0);
         cv.LaserHit(boss.transform);
+        cv.LaserHit(far);
         Run(0.05f);
         Assert.Equal(Vector3.Distance(boss.transform.position, cv.transform.position) - 0.5f, cv.obj[5].localPosition.y, 3);
         cv.LaserHitEnd(boss.transform);
@@ -377,12 +380,13 @@ public class GameplayTests : SceneTest
         var shot = Spawn<EnemyBulletManager>("eBullet_1");
         shot.pow = 95;
         PlayerControl.Instance.IsControll = true;
+        var plane = pm.mainPlanes;
         Hit(pm, shot);
         Assert.Equal(new[] { 100, 90, 0 }, hpLog);
         Assert.Equal((false, false, "over"), (shot.gameObject.activeSelf, PlayerControl.Instance.IsControll, story.ActiveStateName));
-        Near(pm.mainPlanes.transform.position, Live<Transform>("bigBoom").Single().position);
+        Near(plane.transform.position, Live<Transform>("bigBoom").Single().position);
         Host.RunFrame();
-        Assert.True(pm.mainPlanes == null);
+        Assert.True(plane == null);
     }
 
     [Fact]
@@ -466,7 +470,7 @@ public class GameplayTests : SceneTest
         var flower = Live<FlowerAnim>("flower").Single().transform;
         Run(0.5f);
         Assert.Equal(0.5f, coin.localScale.x, 1);
-        Run(0.95f);
+        Run(1.15f);
         Assert.Equal((false, 3, 1), (coin.gameObject.activeSelf, gd.GetCoin, Played("game_coin")));
         Near(Vector3.zero, Live<Transform>("ptc-itemGet").Single().position);
         bool Inside() => Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f;
@@ -507,6 +511,22 @@ public class GameplayTests : SceneTest
     }
 
     [Fact]
+    public void WeaponPreview_LaserInPowerModeEndsAtTheBoss()
+    {
+        World(6);
+        var cam = new GameObject("subCam") { tag = "SubCamera" };
+        var wcm = Make<WeaponCameraManager>(cam, w => w.anchor = Child(cam, "anchor"));
+        PlayerControl.Instance.IsControll = true;
+        wcm.InitPlanes(0);
+        wcm.SetWeaponLv(2, 0);
+        gd.PowerMode = 1;
+        new GameObject("boss") { tag = "boss" }.transform.position = new Vector3(2, 4, 0);
+        Run(0.1f);
+        var end = Live<Curver>("Laser").Single().obj[5].position;
+        Near(new Vector3(2, 4, 0), new Vector3(end.x, end.y, 0));
+    }
+
+    [Fact]
     public void Effects_SoundOncePerFrameAsParticlesComeAndGoAndFxGoBackToThePool()
     {
         World(1);
@@ -534,6 +554,7 @@ public class GameplayTests : SceneTest
         ud.buyPlaneData[3].Primaryweaponlv = 5;
         ud.buyPlaneData[3].Secondlyweaponlv = 2;
         ud.buyPlaneData[0].Primaryweaponlv = 1;
+        (ud.buyPlaneData[1].Primaryweaponlv, ud.buyPlaneData[1].Secondlyweaponlv) = (3, 2);
         var pm = Player();
         var fm = pm.mainPlanes.GetComponent<FireManager>();
         System.Func<Text> text = () => new GameObject("t").AddComponent<Text>();
@@ -568,6 +589,9 @@ public class GameplayTests : SceneTest
         bt.ButtonAct_Left();
         bt.ButtonAct_Left();
         Assert.Equal((1, "main"), (ud.Lastship, game.ActiveStateName));
+        bl.ButtonAct_Right();
+        ml.ButtonAct_Right();
+        Assert.Equal((4, 3), (ud.buyPlaneData[1].Primaryweaponlv, ud.buyPlaneData[1].Secondlyweaponlv));
         pm.InitPlanes();
         Host.RunFrame();
         Assert.Equal("Player000", pm.mainPlanes.name);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -367,8 +368,10 @@ public class MenuTests : SceneTest
         Assert.Equal("11", Saved("Player1", "resurrection"));
         Assert.Equal(new[] { "item/buy/shield/1", "item/buy/resurrection/1", "item/buy/resurrection/10" }, ga.Events);
 
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         p.ButtonAct_AdsShield();
         Host.RunFrames(2);
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Assert.Equal("6", count.shieldCountText.text);
         Assert.Equal("6", Saved("Player1", "shield"));
         Assert.Equal("x5", ItemDialog().amountText.text);
@@ -385,6 +388,10 @@ public class MenuTests : SceneTest
         Assert.Equal("12", count.resurrectionCountText.text);
         Assert.Equal("12", Saved("Player1", "resurrection"));
         Assert.Equal("x1", ItemDialog().amountText.text);
+        var again = ProtectScreen();
+        Host.RunFrame();
+        Assert.False(again.adShieldButton.interactable);
+        Assert.Matches("^00:(10:00|09:59)$", again.timeShieldText.text);
     }
 
     [Fact]
@@ -420,7 +427,7 @@ public class MenuTests : SceneTest
         Assert.Equal(1f, Music.volume);
         Ok();
 
-        SettingData.Instance.lastShieldVideoAd = DateTime.Now.AddMinutes(-5).ToString();
+        SettingData.Instance.lastShieldVideoAd = DateTime.Now.AddMinutes(-5).ToString(CultureInfo.InvariantCulture);
         p.gameObject.SetActive(false);
         p.gameObject.SetActive(true);
         Host.RunSeconds(1.1f);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -58,11 +59,15 @@ public class SaveTests : SceneTest
     {
         var sdm = Boot(true);
         Play(DataClass.Instance.userData);
+        DataClass.Instance.userData.attack = 1.5f;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         sdm.SaveUserData();
         Host.Reset();
 
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Boot();
         AssertPlayed(DataClass.Instance.userData);
+        Assert.Equal(1.5f, DataClass.Instance.userData.attack);
     }
 
     [Fact]
@@ -92,6 +97,7 @@ public class SaveTests : SceneTest
     [Fact]
     public void FirstRun_WritesAndLoadsTheStarterSave()
     {
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         Boot(true);
         var u = DataClass.Instance.userData;
         Assert.True(File.Exists(SavePath));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -15,8 +16,9 @@ internal static class TestSetup
 // Every test starts and ends with an empty scene.
 public abstract class SceneTest : IDisposable
 {
+    readonly CultureInfo culture = CultureInfo.CurrentCulture;
     protected SceneTest() { Host.Reset(); }
-    public void Dispose() { Host.Reset(); }
+    public void Dispose() { Host.Reset(); CultureInfo.CurrentCulture = culture; }
 
     // MusicManager's source; its volume is the music level times the master volume.
     protected static AudioSource Music => GameObject.Find("MusicManager").GetComponent<AudioSource>();

@@ -96,6 +96,8 @@ namespace GoogleMobileAds.Api
 		public void LoadAd( AdRequest request ) { Load(); }
 
 		public void Show() { Open( null, null ); }
+
+		public void Destroy() {}
 	}
 
 	/// <summary>The one rewarded video: Show (when loaded) opens and starts it; on a later frame it rewards 1 "coin" (unless MobileAds.SkipVideos) and closes.</summary>
