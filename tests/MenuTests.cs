@@ -428,6 +428,7 @@ public class MenuTests : SceneTest
         Ok();
 
         SettingData.Instance.lastShieldVideoAd = DateTime.Now.AddMinutes(-5).ToString(CultureInfo.InvariantCulture);
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
         p.gameObject.SetActive(false);
         p.gameObject.SetActive(true);
         Host.RunSeconds(1.1f);
