@@ -276,7 +276,7 @@ public class MenuTests : SceneTest
         Assert.False(s.noAdsButton.activeSelf);
         Assert.InRange(s.shopInterstitalTimeGauge.fillAmount, 0.49f, 0.51f);
         Host.RunFrame();
-        Assert.Equal("00:15:00", s.timeText.text);
+        Assert.Matches("^00:(15:00|14:59)$", s.timeText.text); // the saved time has whole seconds
         Assert.True(s.timeText.gameObject.activeSelf);
         Assert.False(s.costObj.activeSelf);
 
