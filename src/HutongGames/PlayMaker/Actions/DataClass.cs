@@ -72,12 +72,10 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// Re-caches when the DataClass instance differs from the cached one, which covers the
 			// first call and a replaced singleton.
-			bool flag = this.cachedBehaviour != global::DataClass.Instance;
-			if (flag)
+			if (this.cachedBehaviour != global::DataClass.Instance)
 			{
 				this.errorString = string.Empty;
-				bool flag2 = !this.DoCache();
-				if (flag2)
+				if (!this.DoCache())
 				{
 					Debug.LogError(this.errorString);
 					// On a failed lookup the error is logged and the action finishes without
@@ -90,8 +88,7 @@ namespace HutongGames.PlayMaker.Actions
 			object obj = null;
 			// A method with no parameters is invoked with null. Otherwise every FSM parameter is
 			// re-read on each call so changed variables are seen.
-			bool flag3 = this.cachedParameterInfo.Length == 0;
-			if (flag3)
+			if (this.cachedParameterInfo.Length == 0)
 			{
 				obj = this.cachedMethodInfo.Invoke(this.cachedBehaviour, null);
 			}
@@ -118,8 +115,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		private bool DoCache()
 		{
-			bool flag = global::DataClass.Instance == null;
-			if (flag)
+			if (global::DataClass.Instance == null)
 			{
 				this.cachedBehaviour = UnityEngine.Object.FindObjectOfType<global::DataClass>();
 			}
@@ -127,8 +123,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				this.cachedBehaviour = global::DataClass.Instance;
 			}
-			bool flag2 = this.cachedBehaviour == null;
-			if (flag2)
+			if (this.cachedBehaviour == null)
 			{
 				this.errorString += "Behaviour is invalid!\n";
 				base.Finish();
@@ -138,8 +133,7 @@ namespace HutongGames.PlayMaker.Actions
 			this.cachedType = this.cachedBehaviour.GetType();
 			// GetMethod by name sees only public methods and throws if the name is overloaded.
 			this.cachedMethodInfo = this.cachedType.GetMethod(this.methodName.Value);
-			bool flag3 = this.cachedMethodInfo == null;
-			if (flag3)
+			if (this.cachedMethodInfo == null)
 			{
 				this.errorString = this.errorString + "Method Name is invalid: " + this.methodName.Value + "\n";
 				base.Finish();
@@ -158,17 +152,15 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			this.errorString = string.Empty;
 			this.DoCache();
-			bool flag = !string.IsNullOrEmpty(this.errorString);
 			string result;
-			if (flag)
+			if (!string.IsNullOrEmpty(this.errorString))
 			{
 				result = this.errorString;
 			}
 			else
 			{
 				// Reached only when DoCache set no error, so cachedParameterInfo is available.
-				bool flag2 = this.parameters.Length != this.cachedParameterInfo.Length;
-				if (flag2)
+				if (this.parameters.Length != this.cachedParameterInfo.Length)
 				{
 					result = "Parameter count does not match method.\nMethod has " + this.cachedParameterInfo.Length + " parameters.\nYou specified " + this.parameters.Length + " paramaters.";
 				}
@@ -179,8 +171,7 @@ namespace HutongGames.PlayMaker.Actions
 						FsmVar fsmVar = this.parameters[i];
 						Type realType = fsmVar.RealType;
 						Type parameterType = this.cachedParameterInfo[i].ParameterType;
-						bool flag3 = object.ReferenceEquals(realType, parameterType) == false;
-						if (flag3)
+						if (object.ReferenceEquals(realType, parameterType) == false)
 						{
 							return string.Concat(new object[]
 							{
@@ -193,8 +184,7 @@ namespace HutongGames.PlayMaker.Actions
 							});
 						}
 					}
-					bool flag4 = this.cachedMethodInfo.ReturnType != typeof(bool);
-					if (flag4)
+					if (this.cachedMethodInfo.ReturnType != typeof(bool))
 					{
 						result = "Store Result is of the wrong type.\nIt should be of type: " + this.cachedMethodInfo.ReturnType;
 					}
@@ -273,12 +263,10 @@ namespace HutongGames.PlayMaker.Actions
 		/// </summary>
 		private void DoMethodCall()
 		{
-			bool flag = this.cachedBehaviour != global::DataClass.Instance;
-			if (flag)
+			if (this.cachedBehaviour != global::DataClass.Instance)
 			{
 				this.errorString = string.Empty;
-				bool flag2 = !this.DoCache();
-				if (flag2)
+				if (!this.DoCache())
 				{
 					Debug.LogError(this.errorString);
 					base.Finish();
@@ -287,8 +275,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 			// Mathod call result value
 			object obj = null;
-			bool flag3 = this.cachedParameterInfo.Length == 0;
-			if (flag3)
+			if (this.cachedParameterInfo.Length == 0)
 			{
 				obj = this.cachedMethodInfo.Invoke(this.cachedBehaviour, null);
 			}
@@ -314,8 +301,7 @@ namespace HutongGames.PlayMaker.Actions
 		
 		private bool DoCache()
 		{
-			bool flag = global::DataClass.Instance == null;
-			if (flag)
+			if (global::DataClass.Instance == null)
 			{
 				this.cachedBehaviour = UnityEngine.Object.FindObjectOfType<global::DataClass>();
 			}
@@ -323,8 +309,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				this.cachedBehaviour = global::DataClass.Instance;
 			}
-			bool flag2 = this.cachedBehaviour == null;
-			if (flag2)
+			if (this.cachedBehaviour == null)
 			{
 				this.errorString += "Behaviour is invalid!\n";
 				base.Finish();
@@ -333,8 +318,7 @@ namespace HutongGames.PlayMaker.Actions
 			
 			this.cachedType = this.cachedBehaviour.GetType();
 			this.cachedMethodInfo = this.cachedType.GetMethod(this.methodName.Value);
-			bool flag3 = this.cachedMethodInfo == null;
-			if (flag3)
+			if (this.cachedMethodInfo == null)
 			{
 				this.errorString = this.errorString + "Method Name is invalid: " + this.methodName.Value + "\n";
 				base.Finish();
@@ -353,16 +337,14 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			this.errorString = string.Empty;
 			this.DoCache();
-			bool flag = !string.IsNullOrEmpty(this.errorString);
 			string result;
-			if (flag)
+			if (!string.IsNullOrEmpty(this.errorString))
 			{
 				result = this.errorString;
 			}
 			else
 			{
-				bool flag2 = this.parameters.Length != this.cachedParameterInfo.Length;
-				if (flag2)
+				if (this.parameters.Length != this.cachedParameterInfo.Length)
 				{
 					result = "Parameter count does not match method.\nMethod has " + this.cachedParameterInfo.Length + " parameters.\nYou specified " + this.parameters.Length + " paramaters.";
 				}
@@ -373,8 +355,7 @@ namespace HutongGames.PlayMaker.Actions
 						FsmVar fsmVar = this.parameters[i];
 						Type realType = fsmVar.RealType;
 						Type parameterType = this.cachedParameterInfo[i].ParameterType;
-						bool flag3 = object.ReferenceEquals(realType, parameterType) == false;
-						if (flag3)
+						if (object.ReferenceEquals(realType, parameterType) == false)
 						{
 							return string.Concat(new object[]
 							                     {
@@ -388,8 +369,7 @@ namespace HutongGames.PlayMaker.Actions
 						}
 					}
 					// The return type must be exactly int to match the unboxing in DoMethodCall.
-					bool flag4 = this.cachedMethodInfo.ReturnType != typeof(int);
-					if (flag4)
+					if (this.cachedMethodInfo.ReturnType != typeof(int))
 					{
 						result = "Store Result is of the wrong type.\nIt should be of type: " + this.cachedMethodInfo.ReturnType;
 					}
