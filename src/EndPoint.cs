@@ -74,8 +74,8 @@ public class EndPoint : MonoBehaviour {
                     }
                 }
 
-                // Directions other than Straight and right leave x at 0.
-                if (tm.currentDir == PlaneDir.Straight)
+                // Directions other than left and right leave x at 0.
+                if (tm.currentDir == PlaneDir.left)
                 {
                     vec.x = left;
                 }
