@@ -19,9 +19,9 @@ public class AdmobHandler : MonoBehaviour {
     private RewardBasedVideoAd rewardVideo;
 
     private bool rewardSuccess;
-    private bool loadedInter;
-    private bool loadedInterGift;
-    private bool loadedRewad;
+    private bool loadingInter;
+    private bool loadingInterGift;
+    private bool loadingReward;
     private Action<int, bool> rewardAction;
     private bool isProcessing;
     private bool rewardVideoOpen;
@@ -313,13 +313,13 @@ public class AdmobHandler : MonoBehaviour {
         }
 
         // Three guards stop a reload: ad removal, an ad already loaded, or a load still in flight.
-        // The loadedInter flag means "loading", and the load callbacks clear it.
+        // The load callbacks clear loadingInter.
         if (interstitial != null && interstitial.IsLoaded())
         {
             Debug.Log("Interstitial Is Loaded!");
             return;
         }
-        if (loadedInter)
+        if (loadingInter)
         {
             Debug.Log("loadeing Inter....");
             return;
@@ -344,7 +344,7 @@ public class AdmobHandler : MonoBehaviour {
         interstitial.LoadAd(CreateAdRequest());
         // The flag is set after LoadAd. If the load finishes synchronously, the callback's reset
         // is overwritten and further requests stay blocked.
-        loadedInter = true; //로딩중
+        loadingInter = true; //로딩중
         Debug.Log("RequestInterstitial");
     }
     /// <summary>
@@ -358,7 +358,7 @@ public class AdmobHandler : MonoBehaviour {
         {
             return;
         }
-        if (loadedInterGift)
+        if (loadingInterGift)
         {
             Debug.Log("loading InterGift....");
             return;
@@ -379,7 +379,7 @@ public class AdmobHandler : MonoBehaviour {
         interstitialGift.OnAdLeavingApplication += HandleInterstitialLeftApplication;
 
         interstitialGift.LoadAd(CreateAdRequest());
-        loadedInterGift = true; //로딩중
+        loadingInterGift = true; //로딩중
         Debug.Log("RequestInterstitialGift");
     }
 
@@ -389,7 +389,7 @@ public class AdmobHandler : MonoBehaviour {
         {
             return;
         }
-        if (loadedRewad)
+        if (loadingReward)
         {
             Debug.Log("loading loadedRewad....");
             return;
@@ -407,7 +407,7 @@ public class AdmobHandler : MonoBehaviour {
 
         AdRequest request = new AdRequest.Builder().Build();
         rewardVideo.LoadAd(request, adUnitId);
-        loadedRewad = true; //로딩중
+        loadingReward = true; //로딩중
         Debug.Log("RequestRewardVideo");
     }
 
@@ -493,25 +493,25 @@ public class AdmobHandler : MonoBehaviour {
     public void HandleInterstitialLoaded(object sender, EventArgs args)
     {
         print("HandleInterstitialLoaded event received");
-        loadedInter = false;
+        loadingInter = false;
     }
 
     public void HandleInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         print("HandleInterstitialFailedToLoad event received with message: " + args.Message);
-        loadedInter = false;
+        loadingInter = false;
     }
 
     public void HandleInterstitialGiftLoaded(object sender, EventArgs args)
     {
         print("HandleInterstitialLoaded event received");
-        loadedInterGift = false;
+        loadingInterGift = false;
     }
 
     public void HandleInterstitialGiftFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         print("HandleInterstitialFailedToLoad event received with message: " + args.Message);
-        loadedInterGift = false;
+        loadingInterGift = false;
     }
 
     public void HandleInterstitialOpened(object sender, EventArgs args)
@@ -542,13 +542,13 @@ public class AdmobHandler : MonoBehaviour {
     public void HandleRewardBasedVideoLoaded(object sender, EventArgs args)
     {
         print("HandleRewardBasedVideoLoaded event received");
-        loadedRewad = false;
+        loadingReward = false;
     }
 
     public void HandleRewardBasedVideoFailedToLoad(object sender, AdFailedToLoadEventArgs args)
     {
         print("HandleRewardBasedVideoFailedToLoad event received with message: " + args.Message);
-        loadedRewad = false;
+        loadingReward = false;
     }
 
     public void HandleRewardBasedVideoOpened(object sender, EventArgs args)
