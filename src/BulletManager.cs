@@ -17,7 +17,7 @@ public class BulletManager : MonoBehaviour
     transform.Translate( op.pos.x, op.pos.y, 0.0f );
     transform.Rotate( Vector3.forward, op.angle );
     speed = op.speed;
-    pow = (int)op.pow;
+    pow = op.pow;
     start = transform.position;
   }
 

@@ -55,7 +55,7 @@ public class Curver : MonoBehaviour
         // mat points at the shared material asset, so the texture scale and offset set in Update
         // apply to every renderer using that material.
         lineRenderer.sharedMaterial = materials[ 0 ];
-        mat = lineRenderer.sharedMaterial as Material;
+        mat = lineRenderer.sharedMaterial;
         ep = obj[ 5 ].GetComponent< EndPoint >();
 
         arc = new Vector3[obj.Length];
@@ -239,7 +239,7 @@ public class Curver : MonoBehaviour
                     angle *= -1;
                 }
 
-                angle = 57.29578f * Mathf.Atan(angle);
+                angle = Mathf.Rad2Deg * Mathf.Atan(angle);
             }
         }
 
@@ -273,7 +273,7 @@ public class Curver : MonoBehaviour
             }
         }
 
-        mat = lineRenderer.sharedMaterial as Material;
+        mat = lineRenderer.sharedMaterial;
     }
 
     /// <summary>

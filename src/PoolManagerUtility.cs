@@ -57,7 +57,7 @@ public static class PoolManagerUtility
     if( t == null )
     {
       DropDestroyed();
-      t = ( (GameObject)Object.Instantiate( prefab ) ).transform;
+      t = Object.Instantiate( prefab ).transform;
       t.gameObject.name = prefab.name;
       prefabOf[t] = prefab;
     }

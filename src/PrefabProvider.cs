@@ -38,7 +38,7 @@ public class PrefabProvider : MonoBehaviour
   {
     if( prefab == null )
       return null;
-    GameObject go = (GameObject)Instantiate( prefab );
+    GameObject go = Instantiate( prefab );
     go.name = prefab.name;
     if( parent != null )
       go.transform.SetParent( parent.transform );

@@ -19,7 +19,7 @@ public class ToasterMessage : MonoBehaviour
   {
     if( current )
       Destroy( current );
-    current = (GameObject)Instantiate( msgPrefab );
+    current = Instantiate( msgPrefab );
     current.transform.SetParent( transform );
     ImgMsgText text = current.GetComponent<ImgMsgText>();
     text.Init( spr, msg, sound );
