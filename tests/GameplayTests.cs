@@ -474,7 +474,7 @@ public class GameplayTests : SceneTest
         Assert.Equal((false, 3, 1), (coin.gameObject.activeSelf, gd.GetCoin, Played("game_coin")));
         Near(Vector3.zero, Live<Transform>("ptc-itemGet").Single().position);
         bool Inside() => Mathf.Abs(flower.position.x) < 3.1f && Mathf.Abs(flower.position.y) < 4.1f;
-        for (int i = 0; i < 544; i++) { Host.RunFrame(1f / 64); Assert.True(Inside()); }
+        for (int i = 0; i < 534; i++) { Host.RunFrame(1f / 64); Assert.True(Inside()); } // up to 10 s after Init
         Run(20f);
         Assert.False(Inside());
     }
