@@ -174,8 +174,8 @@ public class PlaneManager : MonoBehaviour
 		// Lastship is 1-based. playerID indexes PlaneData.list and the prefab name, so Lastship 3
 		// gives "Player002".
 		this.playerID = DataClass.Instance.userData.Lastship-1;
-		string text = string.Format("Player{0:000}",this.playerID);
-		mainPlanes = PrefabProvider.Instance.InstancePrefab(text, null, anchor);
+		string prefabName = string.Format("Player{0:000}",this.playerID);
+		mainPlanes = PrefabProvider.Instance.InstancePrefab(prefabName, null, anchor);
 		this.maxHP = PlaneData.list[this.playerID].hp;
 		this.hp = this.maxHP;
 		
@@ -219,9 +219,9 @@ public class PlaneManager : MonoBehaviour
 		
 		
 		// The hit overlay shows even when a stored shield absorbs the hit.
-		HitDamage component = GameObjectProvider.Instance.GetObject("hitDamage").GetComponent<HitDamage>();
-		component.gameObject.SetActive(true);
-		component.Init();
+		HitDamage hitDamage = GameObjectProvider.Instance.GetObject("hitDamage").GetComponent<HitDamage>();
+		hitDamage.gameObject.SetActive(true);
+		hitDamage.Init();
 		if (DataClass.Instance.gameData.Shield > 0)
 		{
 			ShieldOn();
@@ -241,8 +241,7 @@ public class PlaneManager : MonoBehaviour
 		// The warning flag is set the first time HP falls to 30% of max or less, and it stays set.
 		if (!this.isWarning)
 		{
-			float num = (float)this.hp / (float)this.maxHP;
-			if (num <= 0.3)
+			if ((float)this.hp / this.maxHP <= 0.3)
 			{
 				this.isWarning = true;
 			}

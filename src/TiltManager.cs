@@ -37,14 +37,13 @@ public class TiltManager : MonoBehaviour
             this.anchor.localEulerAngles = Vector3.zero;
             return;
         }
-        float num = this.anchor.position.x - this.backupPos.x;
-        Vector3 vector = this.anchor.position - this.backupPos;
+        Vector3 move = this.anchor.position - this.backupPos;
         // The displacement is rotated back by the anchor's Z angle so left and right are measured
         // in the plane's own frame.
-        Vector3 vector2 = Quaternion.Euler(0f, 0f, -this.anchor.eulerAngles.z) * vector;
-        num = vector2.x;
+        Vector3 localMove = Quaternion.Euler(0f, 0f, -this.anchor.eulerAngles.z) * move;
+        float sideMove = localMove.x;
         this.backupPos = this.anchor.position;
-        if (num > 0f)
+        if (sideMove > 0f)
         {
             if (this.currentDir != PlaneDir.right)
             {
@@ -57,7 +56,7 @@ public class TiltManager : MonoBehaviour
                 }
             }
         }
-        else if (num < 0f)
+        else if (sideMove < 0f)
         {
             if (this.currentDir != PlaneDir.left)
             {

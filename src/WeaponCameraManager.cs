@@ -29,28 +29,28 @@ public class WeaponCameraManager : MonoBehaviour
 
     public void InitPlanes(int type)
     {
-        int num = DataClass.Instance.userData.Lastship - 1;
-        string text = string.Format("Player{0:000}", num);
-		this.fm = PrefabProvider.Instance.InstancePrefab(text, null, anchor).GetComponent<FireManager>();
+        int playerID = DataClass.Instance.userData.Lastship - 1;
+        string prefabName = string.Format("Player{0:000}", playerID);
+		this.fm = PrefabProvider.Instance.InstancePrefab(prefabName, null, anchor).GetComponent<FireManager>();
         this.fm.transform.localScale = this.planeScale;
         this.fm.ManualInit();
         this.tm = this.fm.gameObject.GetComponent<TiltManager>();
         // Rotation is off so the hover motion added below does not tilt the plane.
         this.tm.dontRotate = true;
-        DCHoverMove component = this.fm.gameObject.AddComponent<DCHoverMove>();
-        component.speed = 1f;
-        component.range = 1f;
-        component.x = true;
-        component.y = true;
-        component.MoveAnim();
+        DCHoverMove hoverMove = this.fm.gameObject.AddComponent<DCHoverMove>();
+        hoverMove.speed = 1f;
+        hoverMove.range = 1f;
+        hoverMove.x = true;
+        hoverMove.y = true;
+        hoverMove.MoveAnim();
         // type 1 previews the secondary weapon and any other value previews the primary, both at
         // level 0.
         if (type == 1)
         {
-            this.fm.BulletLevelChange(num, "secondlyweaponlv", 0);
+            this.fm.BulletLevelChange(playerID, "secondlyweaponlv", 0);
             return;
         }
-        this.fm.BulletLevelChange(num, "primaryweaponlv", 0);
+        this.fm.BulletLevelChange(playerID, "primaryweaponlv", 0);
     }
 
     /// <summary>
