@@ -32,9 +32,9 @@ public class BulletData : ScriptableObject
     {
       T bd = ScriptableObject.CreateInstance<T>();
       bd.name = e.GetAttribute( "key" );
-      bd.interval = BulletOption.F( e, "interval" );
-      bd.stopInterval = BulletOption.F( e, "stopInterval" );
-      bd.fireInterval = BulletOption.F( e, "fireInterval" );
+      bd.interval = BulletOption.ReadFloat( e, "interval" );
+      bd.stopInterval = BulletOption.ReadFloat( e, "stopInterval" );
+      bd.fireInterval = BulletOption.ReadFloat( e, "fireInterval" );
       bd.bulletLevel = BulletLevel.ReadLevels( e );
       result[ bd.name ] = bd;
     }

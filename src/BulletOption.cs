@@ -20,21 +20,21 @@ public class BulletOption
   public static BulletOption Read( XmlElement e )
   {
     BulletOption op = new BulletOption();
-    op.fireDelay = F( e, "fireDelay" );
+    op.fireDelay = ReadFloat( e, "fireDelay" );
     op.bulletName = e.GetAttribute( "bulletName" );
     op.bulletFireFxName = e.GetAttribute( "bulletFireFxName" );
-    op.respawnID = (int)F( e, "respawnID" );
-    op.pos = new Vector2( F( e, "x" ), F( e, "y" ) );
-    op.angle = F( e, "angle" );
-    op.speed = F( e, "speed" );
-    op.pow = (int)F( e, "pow" );
+    op.respawnID = (int)ReadFloat( e, "respawnID" );
+    op.pos = new Vector2( ReadFloat( e, "x" ), ReadFloat( e, "y" ) );
+    op.angle = ReadFloat( e, "angle" );
+    op.speed = ReadFloat( e, "speed" );
+    op.pow = (int)ReadFloat( e, "pow" );
     return op;
   }
 
   /// <summary>
   /// A number attribute of a table entry; an absent one reads as 0.
   /// </summary>
-  public static float F( XmlElement e, string name )
+  public static float ReadFloat( XmlElement e, string name )
   {
     if ( !e.HasAttribute( name ) ) return 0f;
     return float.Parse( e.GetAttribute( name ), CultureInfo.InvariantCulture );

@@ -22,7 +22,7 @@ public static class PatternData
         {
           PatternOption op = new PatternOption();
           op.hp = int.Parse( e.GetAttribute( "hp" ) );
-          op.enemyPosition = new Vector3( BulletOption.F( e, "x" ), BulletOption.F( e, "y" ), BulletOption.F( e, "z" ) );
+          op.enemyPosition = new Vector3( BulletOption.ReadFloat( e, "x" ), BulletOption.ReadFloat( e, "y" ), BulletOption.ReadFloat( e, "z" ) );
           XmlNodeList items = e.GetElementsByTagName( "pattern" );
           op.pattern = new PatternItem[ items.Count ];
           for ( int i = 0; i < items.Count; i++ )
@@ -30,7 +30,7 @@ public static class PatternData
             XmlElement p = (XmlElement)items[ i ];
             op.pattern[ i ] = new PatternItem();
             op.pattern[ i ].patternName = p.GetAttribute( "patternName" );
-            op.pattern[ i ].patternSpeed = BulletOption.F( p, "patternSpeed" );
+            op.pattern[ i ].patternSpeed = BulletOption.ReadFloat( p, "patternSpeed" );
             op.pattern[ i ].autoReverse = bool.Parse( p.GetAttribute( "autoReverse" ) );
             op.pattern[ i ].isRepeat = bool.Parse( p.GetAttribute( "isRepeat" ) );
           }

@@ -23,7 +23,7 @@ public static class PlaneData
           PlaneInfo info = new PlaneInfo();
           info.hp = int.Parse( e.GetAttribute( "hp" ) );
           info.destructionFxResources = e.GetAttribute( "destructionFxResources" );
-          info.dodge = BulletOption.F( e, "dodge" );
+          info.dodge = BulletOption.ReadFloat( e, "dodge" );
           _list.Add( info );
         }
       }
