@@ -68,8 +68,8 @@ public class SaveDataManager : MonoBehaviour
   {
     player = new Dictionary<string, string>();
 
-    // These lengths must equal the counts LoadConf reads: 44 stages, 7 planes and 8 slots. XML
-    // elements are numbered from 1, so index 0 is "stage1".
+    // 44 stages, 7 planes and 8 slots; LoadConf reads as many. XML elements are numbered from 1,
+    // so index 0 is "stage1".
     stage = new Dictionary<string, string>[44];
     buyplane = new Dictionary<string, string>[7];
     inventory = new Dictionary<string, string>[8];
@@ -278,7 +278,7 @@ public class SaveDataManager : MonoBehaviour
       }
       
       //-----------------------------
-      for ( int i = 0; i < 44; i++ )
+      for ( int i = 0; i < stage.Length; i++ )
       {
           xnList = xmlDoc.GetElementsByTagName("stage" + (i + 1));
 
@@ -303,7 +303,7 @@ public class SaveDataManager : MonoBehaviour
       }
       //-----------------------------
 
-      for ( int i = 0; i < 7; i++ )
+      for ( int i = 0; i < buyplane.Length; i++ )
       {
         // Unlike stages, every buyplane and inventory element and each of their attributes must be
         // present. A missing one throws a NullReferenceException, as do missing player or conf
@@ -316,7 +316,7 @@ public class SaveDataManager : MonoBehaviour
       }
       //-----------------------------
 
-      for ( int i = 0; i < 8; i++ )
+      for ( int i = 0; i < inventory.Length; i++ )
       {
         xnList = xmlDoc.GetElementsByTagName( "inventory" + ( i + 1 ) );
         AddInventoryDic( i, inventoryKey, xnList[ 0 ].Attributes[ inventoryKey ].Value );
